@@ -255,16 +255,16 @@ public abstract class GamePageManager : BasePageManager
             int index = -1;
             while (true)
             {
-                index = UnityEngine.Random.Range(0, sounds.Length);
-                if (m_soundIndex != index)
+                index = UnityEngine.Random.Range(0, sounds2.Length);
+                if (m_sound2Index != index)
                 {
-                    m_soundIndex = index;
+                    m_sound2Index = index;
 
                     break;
                 }
             }
 
-            AudioClip clip = Resources.Load<AudioClip>("InGame/" + sounds[m_soundIndex]);
+            AudioClip clip = Resources.Load<AudioClip>("InGame/" + sounds2[m_sound2Index]);
             m_soundAudio.PlayOneShot(clip, 1f);
         }
     }

@@ -27,6 +27,7 @@ public class IapPopUp : MonoBehaviour
 
 	void Start ()
 	{  
+		AddIapListener ();
 		AudioManager.Instance.PlaySoundEffect ("UI/pop_up_open",1,0.2f);
 		if (btnClose) {
 			btnClose.transform.localScale = Vector3.zero;
@@ -278,6 +279,11 @@ public class IapPopUp : MonoBehaviour
 		PluginManager.Instance.OnStartIapEvent += OnProductRequestBegin;
 		PluginManager.Instance.OnEndIapEvent += OnProductRequestEnd;
 		PluginManager.Instance.OnProductsNotReadyEvent += OnProductsNotReady;
+	}
+
+	void OnDestroy ()
+	{
+		RemoveIapListener ();
 	}
 
 	void RemoveIapListener()

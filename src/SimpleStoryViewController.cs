@@ -142,7 +142,7 @@ public class SimpleStoryViewController : MonoBehaviour {
     protected virtual IEnumerator ActionAnim(SimpleStoryVO vo) {
         GameObject target = GameObject.Find(vo.target);
         if (target) {
-            if (vo.value != null) {
+            if (vo.anim != null) {
                 PlayAnimation(target, vo);
             }
         }

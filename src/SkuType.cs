@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of store product passed to the billing service.
+/// </summary>
+public enum SkuType
+{
+    OTHER,
+}

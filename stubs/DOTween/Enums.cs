@@ -1,0 +1,22 @@
+// DOTween replacement (outside code that cannot be had here): a small working tween engine driven by the engine stand-in's frames.
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+    public delegate void TweenCallback<in T>(T value);
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T pNewValue);
+
+    public enum Ease
+    {
+        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
+        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
+        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
+        InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash, INTERNAL_Zero, INTERNAL_Custom
+    }
+
+    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum PathType { Linear, CatmullRom, CubicBezier }
+    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum UpdateType { Normal, Late, Fixed, Manual }
+}
