@@ -40,8 +40,11 @@ namespace UnityEngine
         // Drops every object without callbacks: a fresh, empty world.
         internal static void Reset()
         {
-            foreach (var go in AllSceneObjects()) go.m_destroyed = true;
-            foreach (var go in AllSceneObjects()) foreach (var c in go.m_components) c.m_destroyed = true;
+            foreach (var go in AllSceneObjects())
+            {
+                go.m_destroyed = true;
+                foreach (var c in go.m_components) c.m_destroyed = true;
+            }
             s_roots.Clear();
             s_pendingDestroy.Clear();
             s_startQueue.Clear();

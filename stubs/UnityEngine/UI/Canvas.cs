@@ -7,6 +7,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         static Material s_DefaultMaterial;
@@ -71,6 +72,7 @@ namespace UnityEngine
 namespace UnityEngine.UI
 {
     /// <summary>Works out the scale factor as Unity does and hands it to the Canvas (OnEnable and Update).</summary>
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }

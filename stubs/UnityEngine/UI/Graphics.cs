@@ -27,6 +27,7 @@ namespace UnityEngine.UI
         int layoutPriority { get; }
     }
 
+    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Material m_Material;
