@@ -237,8 +237,8 @@ namespace DG.Tweening
                 Tween c = it.tween;
                 if (!c.active) continue;
                 if (c.TargetDestroyed()) { c.DoKill(false); continue; }
-                float ct = now - it.at;
-                if (ct < 0f ? (!c.started || c.position <= 0f) : (c.isComplete && ct >= c.FullDuration)) continue;
+                float full = c.FullDuration, ct = now >= it.at + full ? full : now - it.at;   // exact end despite float sums
+                if (ct < 0f ? (!c.started || c.position <= 0f) : (c.isComplete && ct >= full)) continue;
                 c.Goto(Math.Max(0f, ct));
             }
             lastTime = now;

@@ -153,6 +153,8 @@ namespace UnityEngine
 
         internal static Type FindType(string name)
         {
+            // The game's own assembly may not be loaded yet when its first prefab is asked for.
+            try { System.Reflection.Assembly.Load("Game"); } catch (System.IO.FileNotFoundException) { }
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (asm.IsDynamic) continue;
