@@ -195,27 +195,34 @@ public class AudioManager : MonoBehaviour
             m_muted = muted;
             foreach (Music music in m_musics)
             {
+                if (!music.started)
+                {
+                    continue;
+                }
+
                 if (muted)
                 {
-                    if (music.started)
-                    {
-                        music.source.Pause();
-                    }
-                }
-                else if (music.started)
-                {
-                    music.source.UnPause();
+                    music.source.Pause();
                 }
                 else
                 {
-                    music.source.Play();
-                    music.started = true;
+                    music.source.UnPause();
                 }
             }
         }
 
         if (!muted)
         {
+            // Loops started while muted begin now.
+            foreach (Music music in m_musics)
+            {
+                if (!music.started)
+                {
+                    music.source.Play();
+                    music.started = true;
+                }
+            }
+
             RemoveFinished();
         }
     }

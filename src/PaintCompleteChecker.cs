@@ -4,14 +4,13 @@ using UnityEngine;
 /// <summary>
 /// Sits beside a RenderTexturePainter and tells how much of it has been wiped: it follows the same
 /// strokes with the painter's brush and marks the check points the brush covers. The check points come
-/// from checkData, in this object's local units; without it, a grid over the painter's sprite is used.
+/// from checkData, in this object's local units; without it, a grid over the surface (its BoxCollider2D's
+/// box when it has one, else its sprite), one brush radius apart.
 /// </summary>
 public class PaintCompleteChecker : MonoBehaviour {
 
     public ScribbleCheckData checkData;
 
-    // Cell of the grid used when there is no checkData, in pixels at 100 a unit.
-    private static readonly Vector2 s_defaultGridSize = new Vector2(16, 16);
     // Brush radius in world units when no painter is beside this checker.
     private const float DefaultBrushRadius = 0.3f;
 
@@ -80,11 +79,19 @@ public class PaintCompleteChecker : MonoBehaviour {
 
         ScribbleCheckData data = checkData;
         if (data == null || data.checkPoints == null || data.checkPoints.Count == 0) {
+            Bounds area;
+            BoxCollider2D box = GetComponent<BoxCollider2D>();
             SpriteRenderer render = GetComponent<SpriteRenderer>();
-            if (render == null || render.sprite == null) {
+            if (box) {
+                area = new Bounds(box.offset, box.size);
+            } else if (render && render.sprite) {
+                area = render.sprite.bounds;
+            } else {
                 return false;
             }
-            data = ScribbleCheckData.CreateGrid(render.sprite.bounds, s_defaultGridSize);
+            // gridSize is in pixels at 100 a unit.
+            float spacing = BrushRadiusLocal() * 100f;
+            data = ScribbleCheckData.CreateGrid(area, new Vector2(spacing, spacing));
         }
 
         m_points = new List<Vector2>(data.checkPoints);

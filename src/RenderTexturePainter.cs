@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// A layer drawn over a surface (dirt, water) that a tool wipes away with a round brush. The layer is
-/// sourceTex, copied into a canvas texture that this object's SpriteRenderer shows; Drawing erases the
-/// canvas under the brush at the screen points given, joining the points of one stroke until EndDraw.
-/// Everything is kept as pixels on the CPU.
+/// sourceTex, copied into a canvas texture that this object's SpriteRenderer shows over the surface's
+/// area (its BoxCollider2D's box when it has one, else its sprite); Drawing erases the canvas under
+/// the brush at the screen points given, joining the points of one stroke until EndDraw. Everything is
+/// kept as pixels on the CPU.
 /// </summary>
 public class RenderTexturePainter : MonoBehaviour {
 
@@ -12,17 +13,18 @@ public class RenderTexturePainter : MonoBehaviour {
     public Texture2D sourceTex;
     // Brush radius in world units.
     public float brushRadius = 0.3f;
-    // Size of a canvas pixel when this object has no sprite to fit the canvas to.
+    // Size of a canvas pixel when the surface has neither a box nor a sprite to give its area.
     public float pixelsPerUnit = 100f;
 
     private SpriteRenderer m_render;
     private Texture2D m_canvas;
-    private Sprite m_canvasSprite;
     private Color[] m_source;
+    // The surface in local units.
+    private Bounds m_area;
     private float m_canvasAlpha = 1f;
 
     private bool m_hasLast;
-    private Vector2 m_lastPixel;
+    private Vector2 m_last;
 
     SpriteRenderer Render {
         get {
@@ -38,7 +40,7 @@ public class RenderTexturePainter : MonoBehaviour {
 
     /// <summary>
     /// Starts a fresh canvas from sourceTex (or, without one, from the sprite shown here), nothing
-    /// wiped yet. When a sprite is already shown, the canvas takes its place at its size and pivot.
+    /// wiped yet, stretched over the surface's area.
     /// </summary>
     public void Init() {
         SpriteRenderer render = Render;
@@ -59,19 +61,24 @@ public class RenderTexturePainter : MonoBehaviour {
         m_canvas.SetPixels(m_source);
         m_canvas.Apply();
 
-        float ppu = pixelsPerUnit;
-        Vector2 pivot = new Vector2(0.5f, 0.5f);
-        if (shown != null && shown.rect.width > 0 && shown.rect.height > 0) {
-            float shownWidth = shown.rect.width / shown.pixelsPerUnit;
-            if (shownWidth > 0) {
-                ppu = width / shownWidth;
-            }
-            pivot = new Vector2(shown.pivot.x / shown.rect.width, shown.pivot.y / shown.rect.height);
+        BoxCollider2D box = GetComponent<BoxCollider2D>();
+        if (box) {
+            m_area = new Bounds(box.offset, box.size);
+        } else if (shown != null) {
+            m_area = shown.bounds;
+        } else {
+            m_area = new Bounds(Vector3.zero, Vector3.zero);
+        }
+        if (m_area.size.x <= 0 || m_area.size.y <= 0) {
+            m_area = new Bounds(Vector3.zero, new Vector3(width / pixelsPerUnit, height / pixelsPerUnit, 0));
         }
 
-        m_canvasSprite = Sprite.Create(m_canvas, new Rect(0, 0, width, height), pivot, ppu);
-        m_canvasSprite.name = source.name;
-        render.sprite = m_canvasSprite;
+        // The canvas sprite takes the area's width and centre.
+        float ppu = width / m_area.size.x;
+        Vector2 pivot = new Vector2(0.5f - m_area.center.x / m_area.size.x, 0.5f - m_area.center.y / m_area.size.y);
+        Sprite canvasSprite = Sprite.Create(m_canvas, new Rect(0, 0, width, height), pivot, ppu);
+        canvasSprite.name = source.name;
+        render.sprite = canvasSprite;
         m_hasLast = false;
         ApplyAlpha();
     }
@@ -86,47 +93,52 @@ public class RenderTexturePainter : MonoBehaviour {
             return;
         }
 
-        Vector3 local = transform.InverseTransformPoint(cam.ScreenToWorldPoint(screenPos));
-        Bounds area = m_canvasSprite.bounds;
-        float ppu = m_canvasSprite.pixelsPerUnit;
-        Vector2 pixel = new Vector2((local.x - area.min.x) * ppu, (local.y - area.min.y) * ppu);
-
+        Vector2 local = transform.InverseTransformPoint(cam.ScreenToWorldPoint(screenPos));
         float scale = Mathf.Abs(transform.lossyScale.x);
         if (scale < 0.0001f) {
             scale = 1;
         }
-        float radius = brushRadius / scale * ppu;
+        float radius = brushRadius / scale;
 
         if (m_hasLast) {
-            float distance = Vector2.Distance(m_lastPixel, pixel);
-            float step = Mathf.Max(1f, radius * 0.5f);
-            int count = Mathf.CeilToInt(distance / step);
+            float distance = Vector2.Distance(m_last, local);
+            float step = Mathf.Max(radius * 0.5f, 0.0001f);
+            int count = Mathf.Min(Mathf.CeilToInt(distance / step), 1000);
             for (int i = 1; i <= count; i++) {
-                Stamp(Vector2.Lerp(m_lastPixel, pixel, i / (float)count), radius);
+                Stamp(Vector2.Lerp(m_last, local, i / (float)count), radius);
             }
         } else {
-            Stamp(pixel, radius);
+            Stamp(local, radius);
         }
 
-        m_lastPixel = pixel;
+        m_last = local;
         m_hasLast = true;
         m_canvas.Apply();
     }
 
+    /// <summary>
+    /// Erases the canvas pixels whose centres lie within radius (local units) of the point.
+    /// </summary>
     void Stamp(Vector2 center, float radius) {
         int width = m_canvas.width;
         int height = m_canvas.height;
-        int minX = Mathf.Max(0, Mathf.FloorToInt(center.x - radius));
-        int maxX = Mathf.Min(width - 1, Mathf.CeilToInt(center.x + radius));
-        int minY = Mathf.Max(0, Mathf.FloorToInt(center.y - radius));
-        int maxY = Mathf.Min(height - 1, Mathf.CeilToInt(center.y + radius));
+        // Local units to canvas pixels, on each axis.
+        float toPixelX = width / m_area.size.x;
+        float toPixelY = height / m_area.size.y;
+        float cx = (center.x - m_area.min.x) * toPixelX;
+        float cy = (center.y - m_area.min.y) * toPixelY;
+
+        int minX = Mathf.Max(0, Mathf.FloorToInt(cx - radius * toPixelX));
+        int maxX = Mathf.Min(width - 1, Mathf.CeilToInt(cx + radius * toPixelX));
+        int minY = Mathf.Max(0, Mathf.FloorToInt(cy - radius * toPixelY));
+        int maxY = Mathf.Min(height - 1, Mathf.CeilToInt(cy + radius * toPixelY));
         float radius2 = radius * radius;
 
         for (int y = minY; y <= maxY; y++) {
             for (int x = minX; x <= maxX; x++) {
-                // Pixel centres are at half pixels.
-                float dx = x + 0.5f - center.x;
-                float dy = y + 0.5f - center.y;
+                // Distance measured in local units, from the pixel's centre.
+                float dx = (x + 0.5f) / toPixelX + m_area.min.x - center.x;
+                float dy = (y + 0.5f) / toPixelY + m_area.min.y - center.y;
                 if (dx * dx + dy * dy <= radius2) {
                     Color c = m_source[y * width + x];
                     c.a = 0;

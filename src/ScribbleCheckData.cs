@@ -11,9 +11,11 @@ public class ScribbleCheckData : ScriptableObject {
     public List<Vector2> checkPoints = new List<Vector2>();
     public Vector2 gridSize = new Vector2(32, 32);
 
+    private const int MaxCells = 256;
+
     /// <summary>
     /// Check data with one point in the middle of each gridSize cell of the local area, row by row from
-    /// the bottom left. An area smaller than a cell still gets its centre.
+    /// the bottom left. An area smaller than a cell still gets its centre; at most 256 cells a side.
     /// </summary>
     public static ScribbleCheckData CreateGrid(Bounds area, Vector2 gridSize) {
         ScribbleCheckData data = CreateInstance<ScribbleCheckData>();
@@ -22,8 +24,8 @@ public class ScribbleCheckData : ScriptableObject {
 
         float stepX = Mathf.Max(gridSize.x * 0.01f, 0.0001f);
         float stepY = Mathf.Max(gridSize.y * 0.01f, 0.0001f);
-        int countX = Mathf.Max(1, Mathf.FloorToInt(area.size.x / stepX));
-        int countY = Mathf.Max(1, Mathf.FloorToInt(area.size.y / stepY));
+        int countX = Mathf.Clamp(Mathf.FloorToInt(area.size.x / stepX), 1, MaxCells);
+        int countY = Mathf.Clamp(Mathf.FloorToInt(area.size.y / stepY), 1, MaxCells);
         // The grid is centred in the area, so the margins left at both sides are equal.
         float startX = area.center.x - (countX - 1) * stepX * 0.5f;
         float startY = area.center.y - (countY - 1) * stepY * 0.5f;

@@ -11,8 +11,8 @@ using DG.Tweening;
 /// </summary>
 public class SpriteFoamTool : MonoBehaviour {
 
-    // The surface's check points, in foamAddContainer's local units; without it, a grid over the
-    // container's sprite.
+    // The surface's check points, in foamAddContainer's local units; without it, a grid of eight
+    // cells along the longer side of the container's area (its BoxCollider2D's box, else its sprite).
     public ScribbleCheckData checkData;
 
     public float addFoamCompleteRate = 0.9f;
@@ -36,9 +36,6 @@ public class SpriteFoamTool : MonoBehaviour {
     public string removeFoamSoundPath;
     public string startDragSoundPath;
     public string dragingToolSoundPath;
-
-    // Cell of the grid used when there is no checkData, in pixels at 100 a unit.
-    private static readonly Vector2 s_defaultGridSize = new Vector2(32, 32);
 
     private List<Vector2> m_foamPoints;
     private float m_reach;
@@ -78,11 +75,19 @@ public class SpriteFoamTool : MonoBehaviour {
 
         ScribbleCheckData data = checkData;
         if (data == null || data.checkPoints == null || data.checkPoints.Count == 0) {
+            Bounds area;
+            BoxCollider2D box = foamAddContainer.GetComponent<BoxCollider2D>();
             SpriteRenderer surface = foamAddContainer.GetComponent<SpriteRenderer>();
-            if (surface == null || surface.sprite == null) {
+            if (box) {
+                area = new Bounds(box.offset, box.size);
+            } else if (surface && surface.sprite) {
+                area = surface.sprite.bounds;
+            } else {
                 return false;
             }
-            data = ScribbleCheckData.CreateGrid(surface.sprite.bounds, s_defaultGridSize);
+            // gridSize is in pixels at 100 a unit.
+            float cell = Mathf.Max(area.size.x, area.size.y) / 8f * 100f;
+            data = ScribbleCheckData.CreateGrid(area, new Vector2(cell, cell));
         }
 
         m_foamPoints = new List<Vector2>(data.checkPoints);

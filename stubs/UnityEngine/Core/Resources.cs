@@ -16,6 +16,8 @@ namespace UnityEngine
         public TextAsset(string text) { m_text = text ?? ""; }
         public string text { get { return m_text; } }
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
+        // As in Unity, a text asset prints as its text.
+        public override string ToString() { return m_text; }
     }
 
     public static class Resources
