@@ -198,6 +198,7 @@ public class HiddenGameManager : GamePageManager
         mask.DOFade(1f, 0.5f).OnComplete(() => {
             uiController.Reset();
             gameController.ResetGame();
+            gameController.hero.gameObject.SetActive(true);
 		    uiController.timeText.text = FormatTime2(time);
 		    uiController.kylieText.text = "0";
             mask.DOFade(0f, 0.5f).OnComplete(() => {

@@ -13,6 +13,7 @@ public class KitchMaoJingTool : SpriteCollisionTriggerTool
 	{
 		m_total = total;
 		m_count = 0;
+		m_drag.canDrag = true;
 	}
 
 	/// <summary>

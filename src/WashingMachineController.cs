@@ -145,6 +145,7 @@ public class WashingMachineController : MonoBehaviour
 
 	public void EnableDragToMachine()
 	{
+		clotherContainer.GetComponent<Collider2D>().enabled = true;
 		LaundryManager.instance.washViewController.SetDividedClothDragEnable();
 	}
 

@@ -1,0 +1,105 @@
+using System.Linq;
+using DragonBone;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 12: shampoo, rinse, the shake, food and water, then the collar dress-up; Finish unlocks level 5.
+public class DogCareTests
+{
+    CleanAndFeedDogManager page;
+
+    GameObject Tool(string name)
+    {
+        var go = Play11.Draggable(name, page.viewController.transform, new Vector3(8, 0, -1));
+        Scene.Add<ParticleSystem>("Pour", go.transform);
+        return go;
+    }
+
+    void Build()
+    {
+        page = Scene.Add<CleanAndFeedDogManager>("CleanAndFeedDogManager");
+        page.preLoadImages.AddRange(new[] { "Housework2/LeftTree.png", "Housework2/RightTree.png", "Housework3/DogHouse.png" });
+        var view = page.viewController = Scene.Add<CleanAndFeedDogController>("Yard");
+        view.leftTree = Scene.Add<SpriteRenderer>("LeftTree", view.transform);
+        view.rightTree = Scene.Add<SpriteRenderer>("RightTree", view.transform);
+        view.dogHouse = Scene.Add<SpriteRenderer>("DogHouse", view.transform);
+        var dog = Scene.Make("Max", view.transform).transform;
+        view.dogAnim = dog.gameObject.AddComponent<Animator>();
+        view.defaultCollar = Scene.Make("Collar", dog);
+        view.changeCollars = Scene.Add<SpriteRenderer>("NewCollar", dog);
+        view.dirtys = new[] { Scene.Add<SpriteMesh>("Dirt", dog) };
+        view.frames = new[] { Scene.Add<SpriteFrame>("HeadDirt", dog) };
+        var fx = new[] { "Head", "Body", "Water", "Sparkle" }.Select(n => Scene.Add<ParticleSystem>(n, dog)).ToArray();
+        view.headParticle = fx[0]; view.bodyParticle = fx[1]; view.waterPaticle = fx[2]; view.dogComplteParticle = fx[3];
+
+        var shampoo = view.shampooTool = Tool("Shampoo").AddComponent<DogShampooTool>();
+        shampoo.foamPrefab = Scene.Make("Foam").transform;
+        shampoo.foamAddContainer1 = Play11.At("HeadFoam", dog, -1, 1);
+        shampoo.foamAddContainer2 = Play11.At("BodyFoam", dog, -1, -1);
+        // Each zone: three check points a unit apart on a line through its container.
+        shampoo.checkData1 = shampoo.checkData2 = ScribbleCheckData.CreateGrid(new Bounds(Vector3.zero, new Vector3(3, 0.5f)), new Vector2(100, 100));
+        view.cleanTool = Tool("Shower").AddComponent<DogShampooCleanTool>();
+        view.cleanTool.shampooTool = shampoo;
+
+        view.dogBasin = Scene.Sprite("Bowl", new Vector3(0, -8, 0), view.transform, 2).transform;
+        Scene.Make("TopPos", view.dogBasin);
+        foreach (var n in new[] { "Food", "Water" }) Scene.Add<SpriteRenderer>(n, view.dogBasin).gameObject.SetActive(false);
+        Scene.Add<ParticleSystem>("Stars", view.dogBasin);
+        var bowl = view.dogBasin.GetComponent<Collider2D>();
+        view.dogFoodTool = Tool("FoodBag").DropsOn(bowl, view, "OnAddDogFood", null);
+        view.dogCupTool = Tool("Cup").DropsOn(bowl, view, "OnAddDogWater", null);
+
+        var ui = page.uiController = Scene.Add<CleanAndFeedDogUIController>("UI", null, true);
+        ui.progressBar = Scene.Add<ProgressBar>("ProgressBar", ui.transform, true);
+        ui.progressBar.bar = Scene.Add<Image>("Bar", ui.progressBar.transform, true);
+        Scene.Add<ParticleSystem>("Stars", ui.progressBar.transform, true);
+        ui.buttonFinish = Scene.Add<Button>("Finish", ui.transform, true);
+        ui.buttonFinish.onClick.AddPersistentListener(ui, "OnClickFinish");
+        ui.decorListBar = Play11.Ui("DecorList", ui.transform);
+        ui.iconBarContent = Play11.Ui("Content", ui.decorListBar);
+        ui.decorListBar.gameObject.SetActive(false);
+        ui.collarIconBar = Play11.Ui("CollarBar", ui.transform);
+        for (int i = 1; i <= 3; i++)
+        {
+            var icon = Scene.Add<UITouchScale>("Collar" + i, ui.collarIconBar, true).gameObject.AddComponent<ToolIconButton>();
+            icon.onClickEvent.AddPersistentListener(view, "ChangeCollar", i);
+        }
+        ui.collarIconBar.gameObject.SetActive(false);
+    }
+
+    [Fact]
+    public void WashFeedAndDressTheDogThenUnlockLevel5()
+    {
+        Play11.Arrive("CleanAndFeedDog", Build, () => page != null);
+        var view = page.viewController;
+        var shampoo = view.shampooTool;
+        var overBoth = new[] { new Vector3(-2.5f, 1, 0), new Vector3(0.5f, 1, 0), new Vector3(0.5f, -1, 0), new Vector3(-2.5f, -1, 0) };
+        var bowl = new Vector3(0.2f, -2.49f, 0);
+
+        Play11.Drag(shampoo, overBoth);
+        Assert.True(Scene.RunUntil(() => view.dirtys[0].color.a == 0 && view.frames[0].color.a == 0, 2f));
+        Assert.Equal(6, shampoo.foamAddContainer1.childCount + shampoo.foamAddContainer2.childCount);
+        Assert.Equal(1f, page.uiController.progressBar.progress);
+        Play11.Drag(view.cleanTool, overBoth);
+        Assert.True(Scene.RunUntil(() => view.dogAnim.currentStateName == "max_swing", 4f));
+        Assert.Equal(0, shampoo.foamAddContainer1.childCount + shampoo.foamAddContainer2.childCount);
+
+        Play11.Drag(view.dogFoodTool, bowl);
+        Assert.True(Scene.RunUntil(() => view.dogAnim.currentStateName == "max_eating", 8f));
+        Play11.Drag(view.dogCupTool, bowl);
+        Assert.True(Scene.RunUntil(() => view.dogBasin == null, 15f));
+        Assert.Equal(new[] { "max_shower", "max_swing", "max_eating", "max_drink" }, view.dogAnim.stateHistory);
+
+        var ui = page.uiController;
+        Assert.True(Scene.RunUntil(() => ui.collarIconBar.parent == ui.iconBarContent && ui.collarIconBar.gameObject.activeInHierarchy));
+        var collar = view.changeCollars.sprite;
+        EngineHost.Click(ui.collarIconBar.GetChild(1));
+        Assert.True(Scene.RunUntil(() => view.changeCollars.sprite != collar, 1f));
+        Assert.False(view.defaultCollar.activeSelf);
+
+        EngineHost.Click(ui.buttonFinish);
+        Play11.ArrivesAt("MapPage", 5f);
+        Assert.Equal(5, UnlockManager.instance.GetUnlockMapLevel());
+    }
+}
