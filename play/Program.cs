@@ -6,14 +6,35 @@ using UnityEngine;
 // (the first argument; the default reaches the home page), printing what the stand-ins report.
 public static class Program
 {
+    static Loading s_shown;
+
+    static void Print(string line)
+    {
+        Console.WriteLine(Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s  " + line);
+    }
+
+    // A new loading screen is printed when it appears.
+    static void NoteLoading()
+    {
+        if (Loading.current != null && Loading.current != s_shown)
+        {
+            s_shown = Loading.current;
+            Print("loading: " + (s_shown.nextScene ?? "(no next scene)"));
+        }
+    }
+
     public static int Main(string[] args)
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 6f;
-        EngineHost.OnReport = line => Console.WriteLine(Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s  " + line);
+        EngineHost.OnReport = line => { NoteLoading(); Print(line); };
         EngineHost.NewWorld("LaunchPage");
-        Console.WriteLine("0.00s  scene: LaunchPage");
+        Print("scene: LaunchPage");
         new GameObject("LaunchManager").AddComponent<LaunchManager>();
-        EngineHost.Step(seconds);
+        for (float t = 0; t < seconds; t += EngineHost.FrameTime)
+        {
+            EngineHost.Frames(1);
+            NoteLoading();
+        }
         foreach (var error in EngineHost.Errors) Console.WriteLine("error: " + error);
         Console.WriteLine("active scene: " + EngineHost.ActiveScene);
         return EngineHost.Errors.Count == 0 ? 0 : 1;

@@ -37,14 +37,11 @@ namespace UnityEngine
             return AllSceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.LiveComponents()).OfType<MonoBehaviour>().ToArray();
         }
 
-        // Drops every object without callbacks: a fresh, empty world.
+        // Ends the last world as a scene unload would (OnDisable/OnDestroy run, so what the game registered in
+        // statics, e.g. a page's Messenger listener, goes with its objects), then drops everything: a fresh world.
         internal static void Reset()
         {
-            foreach (var go in AllSceneObjects())
-            {
-                go.m_destroyed = true;
-                foreach (var c in go.m_components) c.m_destroyed = true;
-            }
+            foreach (var root in Roots()) DestroyNow(root);
             s_roots.Clear();
             s_pendingDestroy.Clear();
             s_startQueue.Clear();
