@@ -8,13 +8,11 @@ namespace DG.Tweening
     /// <summary>Tween factory and manager. The engine stand-in calls EngineTick once per frame and EngineReset between worlds.</summary>
     public static class DOTween
     {
-        public static readonly string Version = "1.2-standin";
         public static Ease defaultEaseType = Ease.OutQuad;
         public static float defaultEaseOvershootOrAmplitude = 1.70158f;
         public static float defaultEasePeriod = 0f;
         public static bool defaultAutoKill = true;
         public static LoopType defaultLoopType = LoopType.Restart;
-        public static bool useSafeMode = true;
         public static float timeScale = 1f;
 
         static readonly List<Tween> live = new List<Tween>();
@@ -29,7 +27,7 @@ namespace DG.Tweening
             foreach (Tween t in live.ToArray())
             {
                 if (!t.active || t.parent != null) continue;
-                float dt = t.isIndependentUpdate ? Time.unscaledDeltaTime : deltaTime * timeScale;
+                float dt = deltaTime * timeScale;
                 t.Tick(dt * t.timeScale);
             }
         }
@@ -70,10 +68,6 @@ namespace DG.Tweening
         }
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) => Make(FloatOps, null, getter, setter, endValue, duration);
-        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) => Make(FloatOps, null, () => getter(), x => setter((int)Math.Round(x)), endValue, duration);
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration) => Make(V2Ops, null, getter, setter, endValue, duration);
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) => Make(V3Ops, null, getter, setter, endValue, duration);
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) => Make(ColorOps, null, getter, setter, endValue, duration);
 
         /// <summary>Virtual float tween from startValue to endValue, reported through setter.</summary>
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
@@ -86,9 +80,9 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => new Sequence();
 
-        // ---- global / filtered control (by target or id, top-level tweens only, like DOTween) ----
+        // ---- global / filtered control (by target, top-level tweens only, like DOTween) ----
         static bool Matches(Tween t, object targetOrId) =>
-            targetOrId != null && (ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)));
+            targetOrId != null && ReferenceEquals(t.target, targetOrId);
 
         static int Each(object targetOrId, bool all, Action<Tween> action)
         {
@@ -103,37 +97,5 @@ namespace DG.Tweening
         }
 
         public static int Kill(object targetOrId, bool complete = false) => Each(targetOrId, false, t => t.Kill(complete));
-        public static int KillAll(bool complete = false) => Each(null, true, t => t.Kill(complete));
-        public static int Complete(object targetOrId, bool withCallbacks = false) => Each(targetOrId, false, t => t.DoComplete());
-        public static int CompleteAll(bool withCallbacks = false) => Each(null, true, t => t.DoComplete());
-        public static int Pause(object targetOrId) => Each(targetOrId, false, t => t.Pause());
-        public static int PauseAll() => Each(null, true, t => t.Pause());
-        public static int Play(object targetOrId) => Each(targetOrId, false, t => t.Play());
-        public static int PlayAll() => Each(null, true, t => t.Play());
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) =>
-            live.Exists(t => t.active && t.parent == null && Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying));
-        public static int TotalPlayingTweens() => live.FindAll(t => t.active && t.parent == null && t.isPlaying).Count;
-        public static List<Tween> TweensByTarget(object target, bool playingOnly = false) =>
-            live.FindAll(t => t.active && t.parent == null && Matches(t, target) && (!playingOnly || t.isPlaying));
-        public static void Clear(bool destroy = false) { EngineReset(); }
-    }
-
-    /// <summary>Tweens not tied to an object.</summary>
-    public static class DOVirtual
-    {
-        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate) =>
-            DOTween.To(x => onVirtualUpdate(x), from, to, duration);
-
-        public static float EasedValue(float from, float to, float lifetimePercentage, Ease easeType) =>
-            from + (to - from) * EaseManager.Evaluate(easeType, lifetimePercentage);
-
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
-        {
-            Sequence s = DOTween.Sequence();
-            s.Length = delay;
-            s.onComplete = callback;
-            s.isIndependentUpdate = ignoreTimeScale;
-            return s;
-        }
     }
 }

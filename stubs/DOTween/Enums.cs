@@ -2,7 +2,6 @@
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
@@ -18,5 +17,4 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum PathType { Linear, CatmullRom, CubicBezier }
     public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 }

@@ -11,26 +11,18 @@ namespace DG.Tweening
         // ---- move ----
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             DOTween.Make(DOTween.V3Ops, target, () => target.position, x => target.position = x, endValue, duration, snapping);
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, false, 0, endValue, duration, snapping);
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, false, 1, endValue, duration, snapping);
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, false, 2, endValue, duration, snapping);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             DOTween.Make(DOTween.V3Ops, target, () => target.localPosition, x => target.localPosition = x, endValue, duration, snapping);
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 0, endValue, duration, snapping);
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 1, endValue, duration, snapping);
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => MoveAxis(target, true, 2, endValue, duration, snapping);
 
         // ---- scale ----
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             DOTween.Make(DOTween.V3Ops, target, () => target.localScale, x => target.localScale = x, endValue, duration);
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(new Vector3(endValue, endValue, endValue), duration);
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration) => ScaleAxis(target, 0, endValue, duration);
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration) => ScaleAxis(target, 1, endValue, duration);
-        public static Tweener DOScaleZ(this Transform target, float endValue, float duration) => ScaleAxis(target, 2, endValue, duration);
 
         // ---- rotate (Euler angles; Fast = shortest way per axis, FastBeyond360 = the full amount, *AxisAdd = relative) ----
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Rotate(target, () => target.eulerAngles, x => target.eulerAngles = x, endValue, duration, mode);
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rotate(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration, mode);
 
@@ -41,38 +33,24 @@ namespace DG.Tweening
             Jump(target, () => target.localPosition, x => target.localPosition = x, endValue, jumpPower, numJumps, duration, snapping);
 
         // ---- punch / shake: waypoints around the start value, ending back on it ----
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false) =>
-            Waypoints(target, () => target.localPosition, x => target.localPosition = x, Punch(punch, duration, vibrato, elasticity, out float[] w), w, duration, snapping);
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f) =>
             Waypoints(target, () => target.localScale, x => target.localScale = x, Punch(punch, duration, vibrato, elasticity, out float[] w), w, duration, false);
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f) =>
-            Waypoints(target, () => target.localEulerAngles, x => target.localEulerAngles = x, Punch(punch, duration, vibrato, elasticity, out float[] w), w, duration, false);
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true) =>
             target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato, randomness, snapping, fadeOut);
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true) =>
             Waypoints(target, () => target.position, x => target.position = x, Shake(strength, duration, vibrato, randomness, fadeOut, out float[] w), w, duration, snapping);
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true) =>
-            Waypoints(target, () => target.localScale, x => target.localScale = x, Shake(new Vector3(strength, strength, 0f), duration, vibrato, randomness, fadeOut, out float[] w), w, duration, false);
 
         // ---- path: straight segments through the points at constant speed (CatmullRom/CubicBezier treated as Linear) ----
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null) =>
             Waypoints(target, () => target.position, x => target.position = x, path, null, duration, false);
-        public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null) =>
-            Waypoints(target, () => target.localPosition, x => target.localPosition = x, path, null, duration, false);
 
         // ---- Material ----
-        public static Tweener DOColor(this Material target, Color endValue, float duration) =>
-            DOTween.Make(DOTween.ColorOps, target, () => target.color, x => target.color = x, endValue, duration);
         public static Tweener DOFade(this Material target, float endValue, float duration) =>
             DOTween.Alpha(target, () => target.color, x => target.color = x, endValue, duration);
 
         // ---- control by target ----
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
-        public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target, complete);
-        public static int DOComplete(this Component target, bool withCallbacks = false) => DOTween.Complete(target);
-        public static int DOPause(this Component target) => DOTween.Pause(target);
-        public static int DOPlay(this Component target) => DOTween.Play(target);
 
         // ---- helpers ----
         static float Get(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
@@ -82,9 +60,6 @@ namespace DG.Tweening
             DOTween.Make(DOTween.FloatOps, tr, () => Get(local ? tr.localPosition : tr.position, axis),
                 x => { if (local) tr.localPosition = With(tr.localPosition, axis, x); else tr.position = With(tr.position, axis, x); },
                 endValue, duration, snapping);
-
-        static Tweener ScaleAxis(Transform tr, int axis, float endValue, float duration) =>
-            DOTween.Make(DOTween.FloatOps, tr, () => Get(tr.localScale, axis), x => tr.localScale = With(tr.localScale, axis, x), endValue, duration);
 
         static float Wrap180(float d) { d %= 360f; if (d > 180f) d -= 360f; else if (d < -180f) d += 360f; return d; }
 
@@ -190,10 +165,6 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
             DOTween.Alpha(target, () => target.color, x => target.color = x, endValue, duration);
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
-            DOTween.Make(DOTween.ColorOps, target, () => target.color, x => target.color = x, endValue, duration);
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
-            DOTween.Make(DOTween.FloatOps, target, () => target.fillAmount, x => target.fillAmount = x, Math.Max(0f, Math.Min(1f, endValue)), duration);
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             DOTween.Make(DOTween.FloatOps, target, () => target.alpha, x => target.alpha = x, endValue, duration);
 
@@ -203,10 +174,6 @@ namespace DG.Tweening
             DOTween.Make(DOTween.FloatOps, target, () => target.anchoredPosition.x, x => { Vector2 p = target.anchoredPosition; p.x = x; target.anchoredPosition = p; }, endValue, duration, snapping);
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             DOTween.Make(DOTween.FloatOps, target, () => target.anchoredPosition.y, x => { Vector2 p = target.anchoredPosition; p.y = x; target.anchoredPosition = p; }, endValue, duration, snapping);
-        public static Tweener DOAnchorPos3D(this RectTransform target, Vector3 endValue, float duration, bool snapping = false) =>
-            DOTween.Make(DOTween.V3Ops, target, () => target.anchoredPosition3D, x => target.anchoredPosition3D = x, endValue, duration, snapping);
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
-            DOTween.Make(DOTween.V2Ops, target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration, snapping);
     }
 
     /// <summary>SpriteRenderer shortcuts.</summary>

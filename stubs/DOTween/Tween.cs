@@ -7,13 +7,9 @@ namespace DG.Tweening
     /// <summary>Base of every tween: delay, then elapsed time over duration (with loops and ease), OnComplete once, then death.</summary>
     public abstract class Tween
     {
-        public object id;
         public object target;
         public float timeScale = 1f;
-        public bool isIndependentUpdate;
-        public UpdateType updateType = UpdateType.Normal;
-        public TweenCallback onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill;
-        internal TweenCallback onStart;
+        public TweenCallback onComplete;
 
         internal bool active = true, isPlaying = true, started, isComplete, isRelative, selfEase;
         internal bool autoKill = DOTween.defaultAutoKill;
@@ -49,7 +45,7 @@ namespace DG.Tweening
             Goto(position + dt);
         }
 
-        /// <summary>Moves to time <paramref name="pos"/> (after the delay, loops included) and fires the callbacks it crosses.</summary>
+        /// <summary>Moves to time <paramref name="pos"/> (after the delay, loops included); fires OnComplete at the end.</summary>
         internal void Goto(float pos)
         {
             float d = Span, full = FullDuration;
@@ -61,7 +57,6 @@ namespace DG.Tweening
                 {
                     started = true;
                     Startup();
-                    DOTween.Call(onStart);
                     if (!active) return;
                 }
                 position = done && !float.IsInfinity(full) ? full : Math.Max(0f, pos);
@@ -81,14 +76,11 @@ namespace DG.Tweening
             if (!active) return;
             int finished = done ? Math.Max(loops, 1) : loop;
             if (finished < completedLoops) completedLoops = finished;   // rewound by a parent sequence's loop
-            while (completedLoops < finished && active) { completedLoops++; if (!done || completedLoops < finished) DOTween.Call(onStepComplete); }
-            if (!active) return;
-            DOTween.Call(onUpdate);
+            while (completedLoops < finished && active) completedLoops++;
             if (!active) return;
             if (!done) { isComplete = false; return; }
             if (isComplete) return;
             isComplete = true;
-            DOTween.Call(onStepComplete);
             DOTween.Call(onComplete);
             if (active && autoKill && parent == null) DoKill(true);
         }
@@ -108,7 +100,6 @@ namespace DG.Tweening
             isPlaying = false;
             DOTween.Unregister(this);
             if (this is Sequence s) s.KillChildren();
-            if (callbacks) DOTween.Call(onKill);
         }
     }
 
@@ -167,14 +158,13 @@ namespace DG.Tweening
         internal override void Apply(float t, int loop) { apply(t); }
     }
 
-    /// <summary>Timeline of nested tweens and callbacks; nested tweens start (capture their values) when reached.</summary>
+    /// <summary>Timeline of nested tweens; nested tweens start (capture their values) when reached.</summary>
     public sealed class Sequence : Tween
     {
-        sealed class Item { internal float at; internal Tween tween; internal TweenCallback callback; }
+        sealed class Item { internal float at; internal Tween tween; }
 
         readonly List<Item> items = new List<Item>();
-        float length, lastInsert, lastTime = -1f;
-        int lastLoop = -1;
+        float length;
 
         internal Sequence() { easeType = Ease.Linear; }
 
@@ -182,7 +172,6 @@ namespace DG.Tweening
         internal override void Startup() { }
 
         internal float Length { get => length; set => length = value; }
-        internal float LastInsert => lastInsert;
 
         internal Sequence AddTween(float at, Tween t)
         {
@@ -194,25 +183,8 @@ namespace DG.Tweening
             if (t.loops < 0) t.loops = 1;
             t.autoKill = false;
             t.isPlaying = true;
-            lastInsert = at;
             items.Add(new Item { at = at, tween = t });
             length = Math.Max(length, at + t.FullDuration);
-            return this;
-        }
-
-        internal Sequence AddCallback(float at, TweenCallback cb)
-        {
-            if (cb == null) return this;
-            items.Add(new Item { at = at, callback = cb });
-            length = Math.Max(length, at);
-            return this;
-        }
-
-        internal Sequence Shift(float by)
-        {
-            foreach (Item it in items) it.at += by;
-            length += by;
-            lastInsert += by;
             return this;
         }
 
@@ -224,16 +196,9 @@ namespace DG.Tweening
         internal override void Apply(float t, int loop)
         {
             float now = t * length;
-            bool backwards = loopType == LoopType.Yoyo && (loop & 1) == 1;
-            if (loop != lastLoop) { lastLoop = loop; lastTime = backwards ? float.PositiveInfinity : -1f; }
             for (int i = 0; i < items.Count && active; i++)
             {
                 Item it = items[i];
-                if (it.callback != null)
-                {
-                    if (!backwards && it.at > lastTime && it.at <= now) DOTween.Call(it.callback);
-                    continue;
-                }
                 Tween c = it.tween;
                 if (!c.active) continue;
                 if (c.TargetDestroyed()) { c.DoKill(false); continue; }
@@ -241,7 +206,6 @@ namespace DG.Tweening
                 if (ct < 0f ? (!c.started || c.position <= 0f) : (c.isComplete && ct >= full)) continue;
                 c.Goto(Math.Max(0f, ct));
             }
-            lastTime = now;
         }
     }
 }

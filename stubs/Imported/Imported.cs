@@ -3,8 +3,6 @@
 // of which the game only fades the color.
 using UnityEngine;
 
-namespace PygmyMonkey { internal static class Placeholder { } }
-
 namespace PygmyMonkey.ColorPalette { internal static class Placeholder { } }
 
 namespace AssetBundleManagement { internal static class Placeholder { } }

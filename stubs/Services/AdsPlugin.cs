@@ -7,8 +7,6 @@ public class AdsPlugin
     private PluginManager m_manager;
     private HashSet<AdType> m_ready = new HashSet<AdType>();
     private bool m_removed;
-    private bool m_bannerShowing;
-    private bool m_bannerHidden;
     private bool m_screenAdShowing;
 
     /// <summary>
@@ -62,14 +60,6 @@ public class AdsPlugin
         return !m_removed && m_ready.Contains(adType);
     }
 
-    /// <summary>
-    /// True while the banner is shown and not hidden.
-    /// </summary>
-    public bool IsBannerVisible()
-    {
-        return m_bannerShowing && !m_bannerHidden;
-    }
-
     public bool IsScreenAdShowing()
     {
         return m_screenAdShowing;
@@ -118,8 +108,6 @@ public class AdsPlugin
 
         if (adType == AdType.Banner)
         {
-            m_bannerShowing = true;
-            m_bannerHidden = false;
             EngineHost.Report("ad: shown " + name);
             m_manager.AdsShown(adType);
             return;
@@ -146,10 +134,6 @@ public class AdsPlugin
     public void SetHidden(AdType adType, bool hidden)
     {
         Record((hidden ? "hide " : "unhide ") + NameOf(adType));
-        if (adType == AdType.Banner)
-        {
-            m_bannerHidden = hidden;
-        }
     }
 
     /// <summary>
@@ -160,7 +144,6 @@ public class AdsPlugin
         Record("remove all");
         m_removed = true;
         m_ready.Clear();
-        m_bannerShowing = false;
     }
 
     void Record(string call)

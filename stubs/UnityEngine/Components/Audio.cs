@@ -11,7 +11,6 @@ namespace UnityEngine
         static float s_Volume = 1f;
         /// <summary>The master volume, 0..1.</summary>
         public static float volume { get { return s_Volume; } set { s_Volume = Mathf.Clamp01(value); } }
-        public static bool pause { get; set; }
     }
 
     /// <summary>Plays are timed with Time.time: a clip plays for clip.length / |pitch| seconds unless looping.</summary>
@@ -28,27 +27,12 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
-        public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
-        public float spatialBlend { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
 
         float Length { get { return clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 1e-5f); } }
         float Elapsed { get { return m_Paused ? m_PausedElapsed : Time.time - m_Start; } }
         bool MainPlaying { get { return m_Playing && !m_Paused && clip != null && (loop || Elapsed < Length); } }
 
         public bool isPlaying { get { return MainPlaying || Time.time < m_OneShotEnd; } }
-
-        public float time
-        {
-            get { return m_Playing && clip != null ? (loop && Length > 0f ? Elapsed % Length : Math.Min(Elapsed, Length)) * Math.Abs(pitch) : 0f; }
-            set { if (m_Playing) { if (m_Paused) m_PausedElapsed = value; else m_Start = Time.time - value; } }
-        }
 
         bool CanPlay()
         {
@@ -64,10 +48,6 @@ namespace UnityEngine
             EngineHost.Report("sound: " + clip.name);
         }
 
-        public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); if (m_Playing) m_Start += delay; }
-        public void PlayScheduled(double time) { Play(); }
-
         public void Stop() { m_Playing = false; m_Paused = false; m_OneShotEnd = float.NegativeInfinity; }
 
         public void Pause()
@@ -79,8 +59,6 @@ namespace UnityEngine
         {
             if (m_Paused) { m_Start = Time.time - m_PausedElapsed; m_Paused = false; }
         }
-
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -99,7 +77,6 @@ namespace UnityEngine
             go.transform.position = position;
             var source = go.AddComponent<AudioSource>();
             source.clip = clip;
-            source.spatialBlend = 1f;
             source.volume = volume;
             source.Play();
             Object.Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));

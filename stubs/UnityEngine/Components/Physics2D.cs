@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public Vector2 offset { get; set; }
         public bool isTrigger { get; set; }
-        public bool usedByEffector { get; set; }
-        public float density { get; set; } = 1f;
-
-        public Rigidbody2D attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody2D>(); } }
 
         internal Vector2 WorldCenter { get { return transform.TransformPoint(offset); } }
 
@@ -32,8 +28,6 @@ namespace UnityEngine
         internal virtual float? RayEnter(Vector2 origin, Vector2 dir) { return null; }
 
         public virtual Bounds bounds { get { return new Bounds(WorldCenter, Vector3.zero); } }
-
-        public bool OverlapPoint(Vector2 point) { return isActiveAndEnabled && Contains(point); }
     }
 
     public class BoxCollider2D : Collider2D
@@ -41,7 +35,6 @@ namespace UnityEngine
         public BoxCollider2D() { }
 
         public Vector2 size { get; set; } = Vector2.one;
-        public float edgeRadius { get; set; }
 
         Vector2 HalfExtents { get { var s = AbsScale; return new Vector2(size.x * s.x * 0.5f, size.y * s.y * 0.5f); } }
 
@@ -93,48 +86,20 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
-    /// <summary>Holds its settings only; nothing moves it.</summary>
-    public sealed class Rigidbody2D : Component
-    {
-        public Rigidbody2D() { }
-        public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public bool simulated { get; set; } = true;
-        public Vector2 position { get { return transform.position; } }
-        public void MovePosition(Vector2 p) { transform.position = new Vector3(p.x, p.y, transform.position.z); }
-        public void Sleep() { }
-        public void WakeUp() { }
-    }
-
     public struct RaycastHit2D
     {
-        public Vector2 centroid { get; set; }
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     /// <summary>Queries over every enabled Collider2D on an active object (Object.FindObjectsOfType).</summary>
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         static IEnumerable<Collider2D> Candidates(int layerMask, float minDepth, float maxDepth)
         {
@@ -155,12 +120,6 @@ namespace UnityEngine
             return Candidates(layerMask, minDepth, maxDepth).Where(c => c.Contains(point)).OrderBy(c => c.transform.position.z).ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers,
-                                              float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return OverlapPointAll(point, layerMask, minDepth, maxDepth).FirstOrDefault();
-        }
-
         /// <summary>Every collider the ray meets within distance, nearest first; a zero direction is a point test.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
                                                 int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
@@ -173,22 +132,9 @@ namespace UnityEngine
                 float? t = pointTest ? (c.Contains(origin) ? 0f : (float?)null) : c.RayEnter(origin, dir);
                 if (t == null || t.Value > distance) continue;
                 if (t.Value == 0f && !queriesStartInColliders && !pointTest) continue;
-                var p = origin + dir * t.Value;
-                hits.Add(new RaycastHit2D
-                {
-                    collider = c, point = p, centroid = p, distance = t.Value,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t.Value / distance,
-                    normal = pointTest ? Vector2.zero : -dir
-                });
+                hits.Add(new RaycastHit2D { collider = c, distance = t.Value });
             }
             return hits.OrderBy(h => h.distance).ToArray();
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
-                                           int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            var hits = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth);
-            return hits.Length > 0 ? hits[0] : default(RaycastHit2D);
         }
     }
 }

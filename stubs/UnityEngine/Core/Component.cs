@@ -16,15 +16,9 @@ namespace UnityEngine
 
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
 
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-
         public bool CompareTag(string t) { return gameObject.tag == t; }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 
@@ -38,25 +32,7 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-
         public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.BroadcastMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component
@@ -85,8 +61,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
         internal readonly List<World.InvokeEntry> m_invokes = new List<World.InvokeEntry>();
 
-        public bool useGUILayout { get; set; }
-
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -103,29 +77,6 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = World.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var co = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
-            if (co != null) co.m_methodName = methodName;
-            return co;
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in m_coroutines.ToArray()) if (co.m_routine == routine) co.Stop();
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in m_coroutines.ToArray()) if (co.m_methodName == methodName) co.Stop();
-        }
-
         public void StopAllCoroutines() { foreach (var co in m_coroutines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) { World.AddInvoke(this, methodName, time, -1f); }
@@ -135,10 +86,6 @@ namespace UnityEngine
         public void CancelInvoke() { m_invokes.Clear(); }
 
         public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
-
-        public bool IsInvoking() { return m_invokes.Count > 0; }
-
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.method == methodName); }
     }
 
     public class ScriptableObject : Object

@@ -55,13 +55,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.SetActive(sceneName);
         }
 
-        // Loads a scene as the game would, at the end of the current frame; then runs that frame.
-        public static void LoadScene(string sceneName)
-        {
-            SceneManagement.SceneManager.LoadScene(sceneName);
-            Frames(1);
-        }
-
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++) World.Frame(FrameTime);
@@ -120,7 +113,7 @@ namespace UnityEngine
         {
             if (target == null || !target.activeInHierarchy) throw new InvalidOperationException("Can't click " + (target == null ? "null" : target.name) + ": not active");
             PointerOverUI = true;
-            var data = new PointerEventData(EventSystem.current) { position = Input.s_mouse };
+            var data = new PointerEventData(EventSystem.current);
             foreach (var h in target.GetComponents<IPointerDownHandler>().ToArray()) if (Enabled(h)) h.OnPointerDown(data);
             foreach (var h in target.GetComponents<IPointerUpHandler>().ToArray()) if (Enabled(h)) h.OnPointerUp(data);
             foreach (var h in target.GetComponents<IPointerClickHandler>().ToArray()) if (Enabled(h)) h.OnPointerClick(data);
@@ -158,7 +151,5 @@ namespace UnityEngine
         public static void SetPlatform(RuntimePlatform platform) { Application.s_platform = platform; }
 
         public static void SetNetwork(bool online) { Application.s_online = online; }
-
-        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
     }
 }

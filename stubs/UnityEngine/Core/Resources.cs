@@ -14,8 +14,6 @@ namespace UnityEngine
         readonly string m_text;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_text = text ?? ""; }
-        public string text { get { return m_text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
         // As in Unity, a text asset prints as its text.
         public override string ToString() { return m_text; }
     }
@@ -256,23 +254,16 @@ namespace UnityEngine
     {
         readonly string m_url;
         Texture2D m_texture;
-        byte[] m_bytes;
 
         public WWW(string url)
         {
             m_url = url;
             var path = url.StartsWith("file://") ? url.Substring(7) : url;
-            if (File.Exists(path)) m_bytes = File.ReadAllBytes(path);
-            else if (!url.StartsWith("http")) m_bytes = new byte[0];
-            else error = "Cannot connect to destination host";
+            if (!File.Exists(path) && url.StartsWith("http")) error = "Cannot connect to destination host";
         }
 
-        public string url { get { return m_url; } }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public string error { get; private set; }
-        public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
         // No image decoder here: a picture the stand-in can't read is Unity's blank placeholder texture.
         public Texture2D texture { get { if (m_texture == null) { m_texture = new Texture2D(8, 8); m_texture.name = System.IO.Path.GetFileName(m_url); } return m_texture; } }

@@ -14,9 +14,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -50,12 +48,8 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform { get { return s_platform; } }
-        public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return s_platform == RuntimePlatform.Android || s_platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
-        public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.example.housework"; } }
 
         public static NetworkReachability internetReachability
         {
@@ -76,8 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         public static void OpenURL(string url) { EngineHost.Report("open url: " + url); }
@@ -87,15 +79,9 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -106,20 +92,17 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return s_mouse; } }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return Application.isMobilePlatform; } }
         public static int touchCount { get { return Application.isMobilePlatform && (s_held || s_up) ? 1 : 0; } }
 
         public static Touch GetTouch(int index)
         {
-            return new Touch { position = s_mouse, phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : TouchPhase.Moved, tapCount = 1 };
+            return new Touch();
         }
 
         public static bool GetMouseButton(int button) { return button == 0 && s_held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_up; }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
 
         internal static void EndFrame()
         {
@@ -136,9 +119,6 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1024;
         public static int height { get; internal set; } = 768;
-        public static float dpi { get { return 132f; } }
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class PlayerPrefs
@@ -148,32 +128,13 @@ namespace UnityEngine
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
         public static int GetInt(string key, int defaultValue = 0) { return s_values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s_values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return s_values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
-        public static void SetString(string key, string value) { s_values[key] = value; }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
 
         public static void Save()
         {
             var data = s_values.ToDictionary(p => p.Key, p => new[] { p.Value is int ? "int" : p.Value is float ? "float" : "string", Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture) });
             File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
-        }
-
-        // Reads what Save() wrote, as the device keeps it between runs.
-        internal static void Load()
-        {
-            s_values.Clear();
-            if (!File.Exists(FilePath)) return;
-            var data = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath));
-            foreach (var p in data)
-            {
-                var inv = System.Globalization.CultureInfo.InvariantCulture;
-                s_values[p.Key] = p.Value[0] == "int" ? int.Parse(p.Value[1], inv) : p.Value[0] == "float" ? float.Parse(p.Value[1], inv) : (object)p.Value[1];
-            }
         }
 
         internal static void Wipe()
@@ -186,21 +147,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { EngineHost.Log("log: " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { EngineHost.Log("warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { EngineHost.Errors.Add(Convert.ToString(message)); EngineHost.Log("error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { LogError(e.ToString()); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color color = default(Color), float duration = 0f) { }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
     }
 
     public static class QualitySettings
     {
         public static int antiAliasing { get; set; }
-        public static int vSyncCount { get; set; }
     }
 
     // The project's tags and layers: Unity's built-in ones plus those in ProjectSettings/TagManager.json.
@@ -226,8 +180,6 @@ namespace UnityEngine
         internal static bool IsDefined(string tag) { Load(); return s_tags.Contains(tag); }
 
         internal static int Layer(string name) { Load(); return name != null && s_layers.TryGetValue(name, out var l) ? l : -1; }
-
-        internal static string LayerName(int layer) { Load(); return s_layers.FirstOrDefault(p => p.Value == layer).Key ?? ""; }
     }
 
     public struct LayerMask
@@ -236,14 +188,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
         public static int NameToLayer(string layerName) { return TagManager.Layer(layerName); }
-        public static string LayerToName(int layer) { return TagManager.LayerName(layer); }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames) { int l = TagManager.Layer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -252,21 +196,15 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }
 
@@ -276,8 +214,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_name;
         public string name { get { return m_name; } }
-        public bool isLoaded { get { return true; } }
-        public int buildIndex { get { return -1; } }
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -295,14 +231,6 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(string name) { sceneLoaded?.Invoke(new Scene { m_name = name }, LoadSceneMode.Single); }
 
         internal static void ClearHandlers() { sceneLoaded = null; }
-
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            World.s_pendingScene = sceneName;
-            World.s_pendingOp = null;
-        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 

@@ -10,9 +10,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
 
@@ -33,24 +30,12 @@ namespace UnityEngine.Events
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
         [NonSerialized] readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-        public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
-        public string GetPersistentMethodName(int index) { return persistentCalls[index].method; }
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { persistentCalls[index].callState = state; }
-        public IList<PersistentCall> GetPersistentCalls() { return persistentCalls; }
-
         public void AddPersistentListener(Object target, string methodName, object arg = null)
         {
             persistentCalls.Add(new PersistentCall { target = target, method = methodName, arg = arg });
         }
 
-        /// <summary>Removes the runtime listeners only, as in Unity.</summary>
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
-        internal int RuntimeListenerCount { get { return m_Calls.Count; } }
-
         protected void AddCall(Delegate d) { if (d != null) m_Calls.Add(d); }
-        protected void RemoveCall(Delegate d) { m_Calls.RemoveAll(c => c.Equals(d)); }
 
         // Persistent calls first, then the runtime ones, from a snapshot taken when Invoke starts.
         protected Delegate[] PrepareInvoke(object[] args)
@@ -142,7 +127,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { foreach (var d in PrepareInvoke(new object[0])) ((UnityAction)d)(); }
     }
 
@@ -150,26 +134,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { foreach (var d in PrepareInvoke(new object[] { arg0 })) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var d in PrepareInvoke(new object[] { arg0, arg1 })) ((UnityAction<T0, T1>)d)(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (var d in PrepareInvoke(new object[] { arg0, arg1, arg2 })) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
-        }
     }
 }

@@ -15,31 +15,12 @@ namespace UnityEngine
         public Canvas() { }
 
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public int targetDisplay { get; set; }
-        public int renderOrder { get { return sortingOrder; } }
 
         public bool isRootCanvas { get { var p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
 
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases() { }
         public static Material GetDefaultCanvasMaterial()
         {
             return s_DefaultMaterial ? s_DefaultMaterial : (s_DefaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" });
@@ -52,20 +33,13 @@ namespace UnityEngine
         public CanvasGroup() { }
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
     public sealed class CanvasRenderer : Component
     {
-        Color m_Color = Color.white;
         public CanvasRenderer() { }
-        public bool cull { get; set; }
-        public void SetColor(Color color) { m_Color = color; }
-        public Color GetColor() { return m_Color; }
-        public void SetAlpha(float alpha) { m_Color.a = alpha; }
-        public float GetAlpha() { return m_Color.a; }
-        public void Clear() { }
+        public void SetAlpha(float alpha) { }
     }
 }
 
@@ -77,7 +51,6 @@ namespace UnityEngine.UI
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-        public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 
         public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit = 100f;
@@ -85,10 +58,6 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution = new Vector2(800f, 600f);
         public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
         public float matchWidthOrHeight;
-        public Unit physicalUnit = Unit.Points;
-        public float fallbackScreenDPI = 96f;
-        public float defaultSpriteDPI = 96f;
-        public float dynamicPixelsPerUnit = 1f;
 
         protected override void OnEnable() { base.OnEnable(); Handle(); }
         protected virtual void Update() { Handle(); }
@@ -114,12 +83,5 @@ namespace UnityEngine.UI
             canvas.scaleFactor = sf;
             canvas.referencePixelsPerUnit = referencePixelsPerUnit;
         }
-    }
-
-    public class GraphicRaycaster : BaseRaycaster
-    {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
-        public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
     }
 }

@@ -7,23 +7,15 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 }
 
 namespace UnityEngine.UI
 {
     public interface ILayoutElement
     {
-        void CalculateLayoutInputHorizontal();
-        void CalculateLayoutInputVertical();
-        float minWidth { get; }
         float preferredWidth { get; }
-        float flexibleWidth { get; }
-        float minHeight { get; }
         float preferredHeight { get; }
-        float flexibleHeight { get; }
         int layoutPriority { get; }
     }
 
@@ -37,58 +29,29 @@ namespace UnityEngine.UI
         public static Material defaultGraphicMaterial { get { return Canvas.GetDefaultCanvasMaterial(); } }
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
         public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
-        public virtual Material materialForRendering { get { return material; } }
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public int depth { get { return -1; } }
 
         public CanvasRenderer canvasRenderer
         {
             get { var cr = GetComponent<CanvasRenderer>(); return cr != null ? cr : gameObject.AddComponent<CanvasRenderer>(); }
         }
 
-        public virtual void SetAllDirty() { }
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
-        public virtual void Rebuild(int update) { }
         public virtual void SetNativeSize() { }
 
         /// <summary>Applied at once (no fade over time): sets the CanvasRenderer's alpha.</summary>
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            var cr = canvasRenderer;
-            var c = cr.GetColor();
-            cr.SetColor(new Color(targetColor.r, targetColor.g, targetColor.b, useAlpha ? targetColor.a : c.a));
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            var c = canvasRenderer.GetColor();
-            canvasRenderer.SetColor(new Color(useRGB ? targetColor.r : c.r, useRGB ? targetColor.g : c.g, useRGB ? targetColor.b : c.b, useAlpha ? targetColor.a : c.a));
-        }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled; }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
-        public virtual void RecalculateClipping() { }
-        public virtual void RecalculateMasking() { }
     }
 
     public class Image : MaskableGraphic, ILayoutElement
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
 
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
@@ -97,15 +60,7 @@ namespace UnityEngine.UI
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public float alphaHitTestMinimumThreshold { get; set; }
-        public bool hasBorder { get { var s = overrideSprite; return s != null && s.border.sqrMagnitude > 0f; } }
-        public override Texture mainTexture { get { var s = overrideSprite; return s != null ? s.texture : null; } }
 
         public float pixelsPerUnit
         {
@@ -127,14 +82,8 @@ namespace UnityEngine.UI
             rt.sizeDelta = new Vector2(s.rect.width / pixelsPerUnit, s.rect.height / pixelsPerUnit);
         }
 
-        public void CalculateLayoutInputHorizontal() { }
-        public void CalculateLayoutInputVertical() { }
-        public float minWidth { get { return 0f; } }
         public float preferredWidth { get { return overrideSprite == null ? 0f : overrideSprite.rect.width / pixelsPerUnit; } }
-        public float flexibleWidth { get { return -1f; } }
-        public float minHeight { get { return 0f; } }
         public float preferredHeight { get { return overrideSprite == null ? 0f : overrideSprite.rect.height / pixelsPerUnit; } }
-        public float flexibleHeight { get { return -1f; } }
         public int layoutPriority { get { return 0; } }
     }
 
@@ -142,7 +91,6 @@ namespace UnityEngine.UI
     {
         public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public override Texture mainTexture { get { return texture; } }
 
         public override void SetNativeSize()
         {
@@ -163,20 +111,10 @@ namespace UnityEngine.UI
         public Text() { color = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f); }
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public float lineSpacing { get; set; } = 1f;
         public bool supportRichText { get; set; } = true;
-        public TextAnchor alignment { get; set; }
-        public bool alignByGeometry { get; set; }
-        public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
-        public int resizeTextMaxSize { get; set; } = 40;
         public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
-        public float pixelsPerUnit { get { var c = canvas; return c != null ? c.scaleFactor : 1f; } }
-        public override Texture mainTexture { get { return font != null && font.material != null ? font.material.mainTexture : null; } }
 
         string Visible { get { return supportRichText ? s_Tags.Replace(m_Text ?? "", "") : (m_Text ?? ""); } }
         static float CharWidth(char c, int size) { return c >= 0x2E80 ? size : size * 0.5f; }
@@ -205,9 +143,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void CalculateLayoutInputHorizontal() { }
-        public void CalculateLayoutInputVertical() { }
-        public float minWidth { get { return 0f; } }
         public float preferredWidth
         {
             get
@@ -222,10 +157,7 @@ namespace UnityEngine.UI
                 return max;
             }
         }
-        public float flexibleWidth { get { return -1f; } }
-        public float minHeight { get { return 0f; } }
         public float preferredHeight { get { return lineCount * LineHeight; } }
-        public float flexibleHeight { get { return -1f; } }
         public int layoutPriority { get { return 0; } }
     }
 
@@ -247,7 +179,5 @@ namespace UnityEngine.UI
         }
 
         public static float GetPreferredHeight(RectTransform rect) { return Preferred(rect, true); }
-        public static float GetPreferredWidth(RectTransform rect) { return Preferred(rect, false); }
-        public static float GetPreferredSize(RectTransform rect, int axis) { return Preferred(rect, axis == 1); }
     }
 }
