@@ -37,7 +37,7 @@ public class BathroomTests
     // The bathroom scene as its Inspector holds it, entered from the scene given.
     void Build(string from)
     {
-        NewScene("CleanBathroom");
+        Scene.New("CleanBathroom");
         Loading.prevSceneName = from;
         var manager = Scene.Add<CleanBathroomManager>("CleanBathroomManager");
         manager.mask = Off(Ui<Image>("Mask", null));

@@ -14,14 +14,6 @@ public class GardenTests
     Flower[] flowers;
     SpriteCollisionTriggerTool can;
 
-    // A fresh scene; the old page's caches go too (its OnDestroy, which a new world skips).
-    internal static void NewScene(string name)
-    {
-        Scene.New(name);
-        BasePageManager.cacheSprite.Clear();
-        BasePageManager.cacheTexture2D.Clear();
-    }
-
     internal static T Ui<T>(string name, Transform parent) where T : Component { return Scene.Add<T>(name, parent, true); }
     internal static RectTransform Rect(string name, Transform parent) { return (RectTransform)Scene.Make(name, parent, true).transform; }
     internal static T Off<T>(T part) where T : Component { part.gameObject.SetActive(false); return part; }
@@ -45,7 +37,7 @@ public class GardenTests
     // The garden scene as its Inspector holds it.
     void Build(bool unlocked)
     {
-        NewScene("GardenScene");
+        Scene.New("GardenScene");
         Random.InitState(7);
         if (unlocked) UnlockManager.instance.SaveMapSceneUnlocked("GardenScene");
         garden = Scene.Add<GardenManager>("GardenManager");
