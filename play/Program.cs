@@ -29,6 +29,7 @@ public static class Program
         EngineHost.OnReport = line => { NoteLoading(); Print(line); };
         EngineHost.NewWorld("LaunchPage");
         Print("scene: LaunchPage");
+        new GameObject("GlobalManager").AddComponent<GlobalManager>();
         new GameObject("LaunchManager").AddComponent<LaunchManager>();
         for (float t = 0; t < seconds; t += EngineHost.FrameTime)
         {

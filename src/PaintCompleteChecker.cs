@@ -33,6 +33,11 @@ public class PaintCompleteChecker : MonoBehaviour {
         }
     }
 
+    // The points are laid while the surface's collider is there: a game may destroy it before wiping.
+    void Start() {
+        BuildPoints();
+    }
+
     public void Drawing(Vector3 screenPos) {
         Drawing(screenPos, null, true);
     }

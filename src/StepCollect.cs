@@ -63,7 +63,7 @@ public class StepCollect : MonoBehaviour
         GameObject go = steps[m_stepIndex];
         go.SetActive(true);
 
-        if (m_active)
+        if (m_active && m_active != go)
         {
             m_active.SetActive(false);
         }
@@ -97,7 +97,7 @@ public class StepCollect : MonoBehaviour
         GameObject go = steps[m_stepIndex];
         go.SetActive(true);
 
-        if (m_active)
+        if (m_active && m_active != go)
         {
             m_active.SetActive(false);
         }

@@ -1,4 +1,4 @@
-// Plain stand-in for the more-games (cross-promotion) service: it has no games; refresh finds no images, paths are empty, show is recorded.
+// Plain stand-in for the more-games (cross-promotion) service: it has no games; refresh finds no images, paths are empty, show is recorded and its panel closes at once.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,12 +36,20 @@ public class MoreGamePlugin
     {
         refreshCount++;
         EngineHost.Report("moregame: refresh, no images");
+        Tell("OnMoreGameDownloadImagesFinished", "no images");
+    }
+
+    /// <summary>
+    /// Sends the registered object the callback on the next frame.
+    /// </summary>
+    void Tell(string callback, string message)
+    {
         string target = gameObjectName;
         m_manager.RunNextFrame(() => {
             GameObject receiver = string.IsNullOrEmpty(target) ? null : GameObject.Find(target);
             if (receiver)
             {
-                receiver.SendMessage("OnMoreGameDownloadImagesFinished", "no images", SendMessageOptions.DontRequireReceiver);
+                receiver.SendMessage(callback, message, SendMessageOptions.DontRequireReceiver);
             }
         });
     }
@@ -66,9 +74,15 @@ public class MoreGamePlugin
         return new List<string>();
     }
 
+    /// <summary>
+    /// Shows the panel; it has no games, so the registered object is told that it appeared and
+    /// was closed.
+    /// </summary>
     public void show(MGMManager.MGM_ORIENTATION orientation)
     {
         shows.Add(orientation);
         EngineHost.Report("moregame: show " + orientation);
+        Tell("OnMoreGameDidAppear", "no games");
+        Tell("OnMoreGameDidDisappear", "closed");
     }
 }

@@ -6,7 +6,8 @@ using Xunit;
 // Job 6: rubbish to the bin, then mop, spray and rag over the dirt; the bar fills and the dish game starts.
 public class KitchenCleanTests
 {
-    static readonly Vector2 WallSize = new Vector2(2, 1.5f), DustSize = new Vector2(4, 1.5f);
+    // The water's box is wider than the wall's; its square picture then runs past the wiped rows.
+    static readonly Vector2 WallSize = new Vector2(2, 1.5f), WaterSize = new Vector2(2.4f, 1.5f), DustSize = new Vector2(4, 1.5f);
     static readonly Vector3 Dust = new Vector3(-2, -2.5f, 0);
     static readonly float[] WallX = { -4, -1.5f, 1 };
 
@@ -29,7 +30,7 @@ public class KitchenCleanTests
         corner.position = new Vector3(5, -4, 0);
         var offScreen = new Vector3(1.35f, -1.35f, 0);
         var walls = WallX.Select((x, i) => DragKit.Layer("WallDirty" + i, new Vector3(x, 2.5f, 0), WallSize, view)).ToArray();
-        var waters = WallX.Select((x, i) => DragKit.Layer("Water" + i, new Vector3(x, 2.5f, -0.1f), WallSize, view)).ToArray();
+        var waters = WallX.Select((x, i) => DragKit.Layer("Water" + i, new Vector3(x, 2.5f, -0.1f), WaterSize, view)).ToArray();
         clean.dirty_wall = walls;
         clean.dirty_cleanwaters = waters;
         clean.dirty_dust = DragKit.Layer("Dust", Dust, DustSize, view);

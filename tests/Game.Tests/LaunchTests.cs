@@ -10,7 +10,9 @@ public class LaunchTests
     {
         Scene.New("LaunchPage");
         PlayerPrefs.SetInt("audio", 0);
+        new GameObject("GlobalManager").AddComponent<GlobalManager>();
         new GameObject("LaunchManager").AddComponent<LaunchManager>();
+        Assert.True(Application.targetFrameRate == GlobalManager.FPS && !Input.multiTouchEnabled);
 
         EngineHost.Step(4f);
         Assert.Equal("LaunchPage", EngineHost.ActiveScene);

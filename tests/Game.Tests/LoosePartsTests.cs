@@ -45,6 +45,10 @@ public class LoosePartsTests
         Assert.True(steps[2].activeSelf && !steps[1].activeSelf && collect.IsOver());
         collect.PrevStep();
         Assert.True(steps[1].activeSelf && !steps[2].activeSelf && !collect.IsOver());
+        collect.isRecycle = true;
+        collect.PrevStep();
+        collect.PrevStep(); // at the first step, going back shows it again
+        Assert.True(steps[0].activeSelf && !steps[1].activeSelf);
     }
 
     [Fact]

@@ -226,8 +226,6 @@ public class PageServicesTests
             EngineHost.TapWorld(button.transform.position);
             Assert.Equal(MGMManager.MGM_ORIENTATION.MGM_ORIENTATION_PORTRAIT, Assert.Single(moreGame.shows));
             Assert.True(MoreGameButton.isShowMoreGame);
-            button.SendMessage("OnMoreGameDidAppear", "");
-            button.SendMessage("OnMoreGameDidDisappear", "");
             EngineHost.Step(2.5f);
             Assert.False(MoreGameButton.isShowMoreGame);
             Scene.NoErrors();
