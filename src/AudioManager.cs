@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Plays the game's sounds, loaded from Resources by path ("UI/...", "InGame/...", "Tools/...").
 /// Sound effects are fire-and-forget; each music gets its own AudioSource and an id, and can be
-/// stopped by path or by id. Muted (AudioListener.volume 0), effects are skipped and musics wait.
+/// stopped by path or by id.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -35,13 +35,10 @@ public class AudioManager : MonoBehaviour
         public string id;
         public string path;
         public AudioSource source;
-        // False while a loop waits for the sound to be switched back on.
-        public bool started;
     }
 
     private AudioSource m_effectSource;
     private List<Music> m_musics = new List<Music>();
-    private bool m_muted;
 
     void Awake()
     {
@@ -58,12 +55,6 @@ public class AudioManager : MonoBehaviour
         m_effectSource = gameObject.AddComponent<AudioSource>();
         m_effectSource.playOnAwake = false;
         m_effectSource.loop = false;
-        m_muted = IsMuted();
-    }
-
-    static bool IsMuted()
-    {
-        return AudioListener.volume < 0.01f;
     }
 
     /// <summary>
@@ -90,7 +81,7 @@ public class AudioManager : MonoBehaviour
 
     void PlayEffect(string path, float volume)
     {
-        if (IsMuted() || string.IsNullOrEmpty(path))
+        if (string.IsNullOrEmpty(path))
         {
             return;
         }
@@ -114,10 +105,7 @@ public class AudioManager : MonoBehaviour
             return null;
         }
 
-        if (!IsMuted())
-        {
-            RemoveFinished();
-        }
+        RemoveFinished();
 
         Music playing = m_musics.Find(m => m.path == path);
         if (playing != null)
@@ -137,8 +125,7 @@ public class AudioManager : MonoBehaviour
         music.path = path;
 
         AudioClip clip = Resources.Load<AudioClip>(path);
-        // Muted, a single play is skipped; a loop waits to start until the sound is back on.
-        if (clip == null || (IsMuted() && !loop))
+        if (clip == null)
         {
             return music.id;
         }
@@ -148,11 +135,7 @@ public class AudioManager : MonoBehaviour
         music.source.clip = clip;
         music.source.volume = volume;
         music.source.loop = loop;
-        if (!IsMuted())
-        {
-            music.source.Play();
-            music.started = true;
-        }
+        music.source.Play();
         m_musics.Add(music);
 
         return music.id;
@@ -185,48 +168,6 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    void Update()
-    {
-        // Muting pauses the musics and unmuting goes on with them, as the listener's volume
-        // would silence and restore them.
-        bool muted = IsMuted();
-        if (muted != m_muted)
-        {
-            m_muted = muted;
-            foreach (Music music in m_musics)
-            {
-                if (!music.started)
-                {
-                    continue;
-                }
-
-                if (muted)
-                {
-                    music.source.Pause();
-                }
-                else
-                {
-                    music.source.UnPause();
-                }
-            }
-        }
-
-        if (!muted)
-        {
-            // Loops started while muted begin now.
-            foreach (Music music in m_musics)
-            {
-                if (!music.started)
-                {
-                    music.source.Play();
-                    music.started = true;
-                }
-            }
-
-            RemoveFinished();
-        }
-    }
-
     /// <summary>
     /// Drops the musics that played to their end.
     /// </summary>
@@ -235,7 +176,7 @@ public class AudioManager : MonoBehaviour
         for (int i = m_musics.Count - 1; i >= 0; i--)
         {
             Music music = m_musics[i];
-            if (music.source == null || (music.started && !music.source.loop && !music.source.isPlaying))
+            if (music.source == null || (!music.source.loop && !music.source.isPlaying))
             {
                 StopMusic(music);
             }

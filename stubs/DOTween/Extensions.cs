@@ -37,7 +37,7 @@ namespace DG.Tweening
         // ---- Sequence building (no effect once the sequence has started) ----
         static bool Locked(Sequence s) => s == null || !s.active || s.started;
 
-        public static Sequence Append(this Sequence s, Tween t) => Locked(s) ? s : s.AddTween(s.Length, t);
+        public static Sequence Append(this Sequence s, Tween t) => Locked(s) ? s : s.AddTween(s.Span, t);
     }
 
     /// <summary>Control and queries on a tween.</summary>

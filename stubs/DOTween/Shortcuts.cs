@@ -22,7 +22,7 @@ namespace DG.Tweening
             DOTween.Make(DOTween.V3Ops, target, () => target.localScale, x => target.localScale = x, endValue, duration);
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        // ---- rotate (Euler angles; Fast = shortest way per axis, FastBeyond360 = the full amount, *AxisAdd = relative) ----
+        // ---- rotate (Euler angles; Fast = shortest way per axis, FastBeyond360 = the full amount) ----
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rotate(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration, mode);
 
@@ -41,7 +41,7 @@ namespace DG.Tweening
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true) =>
             Waypoints(target, () => target.position, x => target.position = x, Shake(strength, duration, vibrato, randomness, fadeOut, out float[] w), w, duration, snapping);
 
-        // ---- path: straight segments through the points at constant speed (CatmullRom/CubicBezier treated as Linear) ----
+        // ---- path: straight segments through the points at constant speed ----
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null) =>
             Waypoints(target, () => target.position, x => target.position = x, path, null, duration, false);
 
@@ -67,7 +67,6 @@ namespace DG.Tweening
         {
             var t = new TweenerCore<Vector3>(DOTween.V3Ops, getter, setter, endValue, duration) { target = tr };
             if (mode == RotateMode.Fast) t.changeFilter = c => new Vector3(Wrap180(c.x), Wrap180(c.y), Wrap180(c.z));
-            else if (mode != RotateMode.FastBeyond360) t.isRelative = true;
             return t;
         }
 

@@ -11,7 +11,7 @@ namespace DG.Tweening
         public float timeScale = 1f;
         public TweenCallback onComplete;
 
-        internal bool active = true, isPlaying = true, started, isComplete, isRelative, selfEase;
+        internal bool active = true, isPlaying = true, started, isComplete, selfEase;
         internal bool autoKill = DOTween.defaultAutoKill;
         internal float delay, elapsedDelay, duration, position;
         internal int loops = 1, completedLoops;
@@ -135,8 +135,8 @@ namespace DG.Tweening
         internal override void Startup()
         {
             start = getter();
-            change = isRelative ? endValue : ops.Sub(endValue, start);
-            if (changeFilter != null && !isRelative) change = changeFilter(change);
+            change = ops.Sub(endValue, start);
+            if (changeFilter != null) change = changeFilter(change);
         }
 
         internal override void Apply(float t, int loop)
@@ -170,8 +170,6 @@ namespace DG.Tweening
 
         internal override float Span => length;
         internal override void Startup() { }
-
-        internal float Length { get => length; set => length = value; }
 
         internal Sequence AddTween(float at, Tween t)
         {

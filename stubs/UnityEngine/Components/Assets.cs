@@ -5,21 +5,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat
-    {
-        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12,
-        RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
-        PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGB = 45, ETC2_RGBA8 = 47
-    }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureWrapMode { Repeat, Clamp }
     public enum SpriteMeshType { FullRect, Tight }
 
     public class Texture : Object
     {
         protected int m_Width, m_Height;
-        public virtual int width { get { return m_Width; } set { throw new NotSupportedException("Texture.width is read-only"); } }
-        public virtual int height { get { return m_Height; } set { throw new NotSupportedException("Texture.height is read-only"); } }
+        public int width { get { return m_Width; } }
+        public int height { get { return m_Height; } }
         public TextureWrapMode wrapMode { get; set; }
     }
 
@@ -87,12 +82,6 @@ namespace UnityEngine
             }
             return bytes;
         }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public override int width { get { return m_Width; } set { m_Width = value; } }
-        public override int height { get { return m_Height; } set { m_Height = value; } }
     }
 
     public sealed class Sprite : Object
@@ -179,7 +168,7 @@ namespace UnityEngine
 
         public int samples { get; private set; } = 44100;
         public int frequency { get; private set; } = 44100;
-        /// <summary>Seconds. Settable here (not in Unity) so tests can give a clip a duration.</summary>
-        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } set { samples = (int)Math.Round(value * frequency); } }
+        /// <summary>Seconds.</summary>
+        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
     }
 }

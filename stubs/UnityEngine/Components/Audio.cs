@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float volume { get { return s_Volume; } set { s_Volume = Mathf.Clamp01(value); } }
     }
 
-    /// <summary>Plays are timed with Time.time: a clip plays for clip.length / |pitch| seconds unless looping.</summary>
+    /// <summary>Plays are timed with Time.time: a clip plays for clip.length seconds unless looping.</summary>
     public class AudioSource : AudioBehaviour
     {
         bool m_Playing, m_Paused;
@@ -24,11 +24,10 @@ namespace UnityEngine
 
         public AudioClip clip;
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
 
-        float Length { get { return clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 1e-5f); } }
+        float Length { get { return clip == null ? 0f : clip.length; } }
         float Elapsed { get { return m_Paused ? m_PausedElapsed : Time.time - m_Start; } }
         bool MainPlaying { get { return m_Playing && !m_Paused && clip != null && (loop || Elapsed < Length); } }
 
@@ -64,7 +63,7 @@ namespace UnityEngine
         {
             if (clip == null) { Debug.LogWarning("PlayOneShot was called with a null AudioClip."); return; }
             if (!CanPlay()) return;
-            m_OneShotEnd = Math.Max(m_OneShotEnd, Time.time + clip.length / Math.Max(Math.Abs(pitch), 1e-5f));
+            m_OneShotEnd = Math.Max(m_OneShotEnd, Time.time + clip.length);
             EngineHost.Report("sound: " + clip.name);
         }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Collider2D() { }
 
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
 
         internal Vector2 WorldCenter { get { return transform.TransformPoint(offset); } }
 
@@ -98,14 +97,11 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = -5;
 
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool queriesStartInColliders { get; set; } = true;
-
         static IEnumerable<Collider2D> Candidates(int layerMask, float minDepth, float maxDepth)
         {
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
             {
-                if (!c.isActiveAndEnabled || (c.isTrigger && !queriesHitTriggers)) continue;
+                if (!c.isActiveAndEnabled) continue;
                 if (((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 float z = c.transform.position.z;
                 if (z < minDepth || z > maxDepth) continue;
@@ -131,7 +127,6 @@ namespace UnityEngine
             {
                 float? t = pointTest ? (c.Contains(origin) ? 0f : (float?)null) : c.RayEnter(origin, dir);
                 if (t == null || t.Value > distance) continue;
-                if (t.Value == 0f && !queriesStartInColliders && !pointTest) continue;
                 hits.Add(new RaycastHit2D { collider = c, distance = t.Value });
             }
             return hits.OrderBy(h => h.distance).ToArray();

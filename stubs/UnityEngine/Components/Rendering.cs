@@ -56,14 +56,12 @@ namespace UnityEngine
         }
     }
 
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-
-    /// <summary>Emits nothing: keeps whether it is playing, paused or stopped. A non-looping system counts as
-    /// playing for startDelay + duration + startLifetime seconds after Play.</summary>
+    /// <summary>Emits nothing: keeps whether it is playing or stopped. A non-looping system counts as playing
+    /// for startDelay + duration + startLifetime seconds after Play.</summary>
     public class ParticleSystem : Component
     {
-        bool m_Playing, m_Paused;
-        float m_Start, m_PausedElapsed;
+        bool m_Playing;
+        float m_Start;
 
         public ParticleSystem() { }
 
@@ -75,31 +73,21 @@ namespace UnityEngine
         /// <summary>How many times Play started this system (for tests).</summary>
         public int playCount { get; private set; }
 
-        float Elapsed { get { return m_Paused ? m_PausedElapsed : Time.time - m_Start; } }
-        bool Alive { get { return m_Playing && (loop || Elapsed < startDelay + duration + startLifetime); } }
+        public bool isPlaying { get { return m_Playing && (loop || Time.time - m_Start < startDelay + duration + startLifetime); } }
 
-        public bool isPlaying { get { return Alive && !m_Paused; } }
-
-        ParticleSystem[] Systems(bool withChildren)
+        /// <summary>Plays this system and those under it; one already playing goes on.</summary>
+        public void Play()
         {
-            return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>())
+            {
+                if (ps.isPlaying) continue;
+                ps.m_Playing = true; ps.m_Start = Time.time; ps.playCount++;
+            }
         }
 
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { foreach (var ps in Systems(withChildren)) ps.PlayOne(); }
-
-        void PlayOne()
+        public void Stop()
         {
-            if (m_Paused && Alive) { m_Start = Time.time - m_PausedElapsed; m_Paused = false; return; }
-            if (isPlaying) return;
-            m_Playing = true; m_Paused = false; m_Start = Time.time; playCount++;
-        }
-
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
-        {
-            foreach (var ps in Systems(withChildren)) { ps.m_Playing = false; ps.m_Paused = false; }
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>()) ps.m_Playing = false;
         }
     }
 }

@@ -27,8 +27,7 @@ namespace UnityEngine
         internal bool m_done;
         public bool isDone { get { return m_done; } }
         public float progress { get { return m_done ? 1f : 0.9f; } }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { m_done = true; completed?.Invoke(this); }
+        internal void Complete() { m_done = true; }
     }
 
     public sealed class Coroutine : YieldInstruction

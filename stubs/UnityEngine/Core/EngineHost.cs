@@ -17,7 +17,6 @@ namespace UnityEngine
         // Errors and exceptions the game logged (Debug.LogError / LogException).
         public static readonly List<string> Errors = new List<string>();
         public static Action<string> OnReport;
-        public static Action<string> OnLog;
         // Builders for scenes: run when the scene is loaded (engine scenes are not written here).
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static bool QuitRequested;
@@ -30,8 +29,6 @@ namespace UnityEngine
             OnReport?.Invoke(line);
         }
 
-        internal static void Log(string line) { OnLog?.Invoke(line); }
-
         public static string ActiveScene { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
         // A fresh, empty world in the named scene: no objects, tweens, stored prefs, time or input from before.
@@ -43,7 +40,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Wipe();
             Resources.ClearCache();
-            SceneManagement.SceneManager.ClearHandlers();
             Reports.Clear();
             Errors.Clear();
             Scenes.Clear();

@@ -30,9 +30,9 @@ namespace UnityEngine
         internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0f; timeScale = 1f; frameCount = 0; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -77,11 +77,11 @@ namespace UnityEngine
         public static void Quit() { EngineHost.QuitRequested = true; EngineHost.Report("quit"); }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
+        public int fingerId { get; }
     }
 
     public static class Input
@@ -117,8 +117,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1024;
-        public static int height { get; internal set; } = 768;
+        public static int width { get; } = 1024;
+        public static int height { get; } = 768;
     }
 
     public static class PlayerPrefs
@@ -146,9 +146,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { EngineHost.Log("log: " + message); }
-        public static void LogWarning(object message) { EngineHost.Log("warning: " + message); }
-        public static void LogError(object message) { EngineHost.Errors.Add(Convert.ToString(message)); EngineHost.Log("error: " + message); }
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
+        public static void LogError(object message) { EngineHost.Errors.Add(Convert.ToString(message)); }
         public static void LogException(Exception e) { LogError(e.ToString()); }
     }
 
@@ -216,25 +216,15 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_name; } }
     }
 
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
         static string s_active = "";
-
-        public static event System.Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return new Scene { m_name = s_active }; }
 
         internal static void SetActive(string name) { s_active = name; }
 
-        internal static void RaiseLoaded(string name) { sceneLoaded?.Invoke(new Scene { m_name = name }, LoadSceneMode.Single); }
-
-        internal static void ClearHandlers() { sceneLoaded = null; }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
             World.s_pendingScene = sceneName;

@@ -300,7 +300,6 @@ namespace UnityEngine
             SceneManager.SetActive(scene);
             EngineHost.Report("scene: " + scene);
             if (EngineHost.Scenes.TryGetValue(scene, out var build)) build();
-            SceneManager.RaiseLoaded(scene);
         }
 
         // ---- Instantiate ----

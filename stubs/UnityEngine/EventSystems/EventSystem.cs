@@ -8,11 +8,8 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
@@ -23,7 +20,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { s_Systems.RemoveAll(s => s == null); return s_Systems.Count > 0 ? s_Systems[0] : null; }
-            set { s_Systems.Remove(value); if (value != null) s_Systems.Insert(0, value); }
         }
 
         /// <summary>Whether the pointer is over UI: the host decides (EngineHost.PointerOverUI).</summary>
@@ -36,11 +32,8 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public PointerEventData(EventSystem eventSystem) { }
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
     }
 
     public interface IEventSystemHandler { }

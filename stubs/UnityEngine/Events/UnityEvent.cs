@@ -11,7 +11,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+    public enum UnityEventCallState { Off, RuntimeOnly = 2 }
 
     /// <summary>One Inspector-wired listener: the method (private too) named `method` on `target`, called with
     /// `arg`, or with the event's own arguments when `arg` is null and the method takes them.</summary>

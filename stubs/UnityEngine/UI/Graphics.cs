@@ -5,44 +5,25 @@ using System;
 using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine
-{
-    public enum HorizontalWrapMode { Wrap, Overflow }
-}
-
 namespace UnityEngine.UI
 {
     public interface ILayoutElement
     {
-        float preferredWidth { get; }
         float preferredHeight { get; }
         int layoutPriority { get; }
     }
 
-    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
 
-        public static Material defaultGraphicMaterial { get { return Canvas.GetDefaultCanvasMaterial(); } }
-        public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
-        public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
+        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
-        public CanvasRenderer canvasRenderer
-        {
-            get { var cr = GetComponent<CanvasRenderer>(); return cr != null ? cr : gameObject.AddComponent<CanvasRenderer>(); }
-        }
-
-        public virtual void SetNativeSize() { }
-
-        /// <summary>Applied at once (no fade over time): sets the CanvasRenderer's alpha.</summary>
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -54,52 +35,32 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
 
         [SerializeField] Sprite m_Sprite;
-        [NonSerialized] Sprite m_OverrideSprite;
         [SerializeField] float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public Type type { get; set; }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 
-        public float pixelsPerUnit
-        {
-            get
-            {
-                float spritePpu = overrideSprite != null ? overrideSprite.pixelsPerUnit : 100f;
-                var c = canvas;
-                return spritePpu / (c != null ? c.referencePixelsPerUnit : 100f);
-            }
-        }
+        // The Canvas's reference pixels per unit are Unity's default, 100.
+        public float pixelsPerUnit { get { return (sprite != null ? sprite.pixelsPerUnit : 100f) / 100f; } }
 
         /// <summary>Sizes the rect to the sprite's pixel size (anchors collapse to anchorMin, as in Unity).</summary>
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
-            var s = overrideSprite;
+            var s = sprite;
             var rt = rectTransform;
             if (s == null || rt == null) return;
             rt.anchorMax = rt.anchorMin;
             rt.sizeDelta = new Vector2(s.rect.width / pixelsPerUnit, s.rect.height / pixelsPerUnit);
         }
 
-        public float preferredWidth { get { return overrideSprite == null ? 0f : overrideSprite.rect.width / pixelsPerUnit; } }
-        public float preferredHeight { get { return overrideSprite == null ? 0f : overrideSprite.rect.height / pixelsPerUnit; } }
+        public float preferredHeight { get { return sprite == null ? 0f : sprite.rect.height / pixelsPerUnit; } }
         public int layoutPriority { get { return 0; } }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-
-        public override void SetNativeSize()
-        {
-            var t = texture;
-            var rt = rectTransform;
-            if (t == null || rt == null) return;
-            rt.anchorMax = rt.anchorMin;
-            rt.sizeDelta = new Vector2(t.width * uvRect.width, t.height * uvRect.height);
-        }
     }
 
     public class Text : MaskableGraphic, ILayoutElement
@@ -112,13 +73,11 @@ namespace UnityEngine.UI
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
-        public float lineSpacing { get; set; } = 1f;
-        public bool supportRichText { get; set; } = true;
-        public HorizontalWrapMode horizontalOverflow { get; set; }
 
-        string Visible { get { return supportRichText ? s_Tags.Replace(m_Text ?? "", "") : (m_Text ?? ""); } }
+        // Rich text is on: its tags take no room.
+        string Visible { get { return s_Tags.Replace(m_Text ?? "", ""); } }
         static float CharWidth(char c, int size) { return c >= 0x2E80 ? size : size * 0.5f; }
-        float LineHeight { get { return fontSize * 1.15f * lineSpacing; } }
+        float LineHeight { get { return fontSize * 1.15f; } }
 
         /// <summary>The number of lines the text takes: explicit line breaks, plus wrapping at the rect's width.</summary>
         public int lineCount
@@ -126,7 +85,7 @@ namespace UnityEngine.UI
             get
             {
                 var rt = rectTransform;
-                float width = horizontalOverflow == HorizontalWrapMode.Wrap && rt != null ? rt.rect.width : float.PositiveInfinity;
+                float width = rt != null ? rt.rect.width : float.PositiveInfinity;
                 int lines = 0;
                 foreach (var line in Visible.Split('\n'))
                 {
@@ -143,27 +102,13 @@ namespace UnityEngine.UI
             }
         }
 
-        public float preferredWidth
-        {
-            get
-            {
-                float max = 0f;
-                foreach (var line in Visible.Split('\n'))
-                {
-                    float x = 0f;
-                    foreach (char c in line) x += CharWidth(c, fontSize);
-                    max = Math.Max(max, x);
-                }
-                return max;
-            }
-        }
         public float preferredHeight { get { return lineCount * LineHeight; } }
         public int layoutPriority { get { return 0; } }
     }
 
     public static class LayoutUtility
     {
-        static float Preferred(RectTransform rect, bool height)
+        public static float GetPreferredHeight(RectTransform rect)
         {
             if (rect == null) return 0f;
             float best = 0f;
@@ -171,13 +116,11 @@ namespace UnityEngine.UI
             foreach (var c in rect.GetComponents<Component>())
             {
                 if (!(c is ILayoutElement e) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
-                float v = height ? e.preferredHeight : e.preferredWidth;
+                float v = e.preferredHeight;
                 if (e.layoutPriority > priority) { priority = e.layoutPriority; best = v; }
                 else if (e.layoutPriority == priority) best = Math.Max(best, v);
             }
             return best;
         }
-
-        public static float GetPreferredHeight(RectTransform rect) { return Preferred(rect, true); }
     }
 }
