@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GardenTests;
 
-// Job 13: the bathroom - from the map the dialog sends the player to the pillow battle; back from it the
+// The bathroom - from the map the dialog sends the player to the pillow battle; back from it the
 // bathtub, the toilet and the carpet, and Finish unlocks level 6.
 public class BathroomTests
 {

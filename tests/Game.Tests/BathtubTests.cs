@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 13, the bathtub: tap the tub, foam it, rinse the foam away, wipe it with the rag; the room comes back.
+// The bathroom's bathtub: tap the tub, foam it, rinse the foam away, wipe it with the rag; the room comes back.
 public class BathtubTests
 {
     static readonly Vector3 Tub = new Vector3(-1, -0.5f, 0);

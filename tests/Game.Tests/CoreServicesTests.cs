@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules the core classes carry for every scene: the store answers unpaid, an ad that isn't ready isn't
-// shown, and Loading with and without a next scene.
+// The rules the core classes carry for every scene: an ad that isn't ready isn't shown, and Loading with and
+// without a next scene.
 public class CoreServicesTests
 {
     public CoreServicesTests() { Scene.New("MapPage"); }
@@ -14,29 +13,6 @@ public class CoreServicesTests
         loading.nextScene = nextScene;
         loading.adType = adType;
         return loading;
-    }
-
-    [Fact]
-    public void PurchaseIsAnsweredUnpaidUnlessTheTestSaysOtherwise()
-    {
-        var plugins = PluginManager.Instance;
-        var results = new List<string>();
-        plugins.OnPurchaseFailedEvent += id => results.Add("failed");
-        plugins.OnPurchaseSuccessEvent += id => results.Add("success");
-        plugins.OnNoRestoreEvent += () => results.Add("no restore");
-
-        plugins.iapPlugin.PurchaseById(UnlockManager.all_iapId, SkuType.OTHER);
-        Assert.True(plugins.isIap);
-        EngineHost.Frames(2);
-        Assert.False(plugins.isIap);
-        plugins.iapPlugin.RestorePurchaseById(UnlockManager.all_iapId);
-        EngineHost.Frames(2);
-        Assert.Equal(new[] { "failed", "no restore" }, results);
-
-        plugins.iapPlugin.SucceedNextPurchase();
-        plugins.iapPlugin.PurchaseById(UnlockManager.all_iapId, SkuType.OTHER);
-        EngineHost.Frames(2);
-        Assert.Equal("success", results[2]);
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 7: the kitchen's dish game, which starts when the floor and walls are clean (KitchenManager.StartCleanDish).
+// The kitchen's dish game, which starts when the floor and walls are clean (KitchenManager.StartCleanDish).
 public class DishWashingTests
 {
     static readonly Vector3 ShelfPos = new Vector3(5, 2, 0);

@@ -4,14 +4,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 12: shampoo, rinse, the shake, food and water, then the collar dress-up; Finish unlocks level 5.
+// Dog care: shampoo, rinse, the shake, food and water, then the collar dress-up; Finish unlocks level 5.
 public class DogCareTests
 {
     CleanAndFeedDogManager page;
 
     GameObject Tool(string name)
     {
-        var go = Play11.Draggable(name, page.viewController.transform, new Vector3(8, 0, -1));
+        var go = MiniGamePlay.Draggable(name, page.viewController.transform, new Vector3(8, 0, -1));
         Scene.Add<ParticleSystem>("Pour", go.transform);
         return go;
     }
@@ -35,8 +35,8 @@ public class DogCareTests
 
         var shampoo = view.shampooTool = Tool("Shampoo").AddComponent<DogShampooTool>();
         shampoo.foamPrefab = Scene.Make("Foam").transform;
-        shampoo.foamAddContainer1 = Play11.At("HeadFoam", dog, -1, 1);
-        shampoo.foamAddContainer2 = Play11.At("BodyFoam", dog, -1, -1);
+        shampoo.foamAddContainer1 = MiniGamePlay.At("HeadFoam", dog, -1, 1);
+        shampoo.foamAddContainer2 = MiniGamePlay.At("BodyFoam", dog, -1, -1);
         // Each zone: three check points a unit apart on a line through its container.
         shampoo.checkData1 = shampoo.checkData2 = ScribbleCheckData.CreateGrid(new Bounds(Vector3.zero, new Vector3(3, 0.5f)), new Vector2(100, 100));
         view.cleanTool = Tool("Shower").AddComponent<DogShampooCleanTool>();
@@ -56,10 +56,10 @@ public class DogCareTests
         Scene.Add<ParticleSystem>("Stars", ui.progressBar.transform, true);
         ui.buttonFinish = Scene.Add<Button>("Finish", ui.transform, true);
         ui.buttonFinish.onClick.AddPersistentListener(ui, "OnClickFinish");
-        ui.decorListBar = Play11.Ui("DecorList", ui.transform);
-        ui.iconBarContent = Play11.Ui("Content", ui.decorListBar);
+        ui.decorListBar = MiniGamePlay.Ui("DecorList", ui.transform);
+        ui.iconBarContent = MiniGamePlay.Ui("Content", ui.decorListBar);
         ui.decorListBar.gameObject.SetActive(false);
-        ui.collarIconBar = Play11.Ui("CollarBar", ui.transform);
+        ui.collarIconBar = MiniGamePlay.Ui("CollarBar", ui.transform);
         for (int i = 1; i <= 3; i++)
         {
             var icon = Scene.Add<UITouchScale>("Collar" + i, ui.collarIconBar, true).gameObject.AddComponent<ToolIconButton>();
@@ -71,23 +71,23 @@ public class DogCareTests
     [Fact]
     public void WashFeedAndDressTheDogThenUnlockLevel5()
     {
-        Play11.Arrive("CleanAndFeedDog", Build, () => page != null);
+        MiniGamePlay.Arrive("CleanAndFeedDog", Build, () => page != null);
         var view = page.viewController;
         var shampoo = view.shampooTool;
         var overBoth = new[] { new Vector3(-2.5f, 1, 0), new Vector3(0.5f, 1, 0), new Vector3(0.5f, -1, 0), new Vector3(-2.5f, -1, 0) };
         var bowl = new Vector3(0.2f, -2.49f, 0);
 
-        Play11.Drag(shampoo, overBoth);
+        MiniGamePlay.Drag(shampoo, overBoth);
         Assert.True(Scene.RunUntil(() => view.dirtys[0].color.a == 0 && view.frames[0].color.a == 0, 2f));
         Assert.Equal(6, shampoo.foamAddContainer1.childCount + shampoo.foamAddContainer2.childCount);
         Assert.Equal(1f, page.uiController.progressBar.progress);
-        Play11.Drag(view.cleanTool, overBoth);
+        MiniGamePlay.Drag(view.cleanTool, overBoth);
         Assert.True(Scene.RunUntil(() => view.dogAnim.currentStateName == "max_swing", 4f));
         Assert.Equal(0, shampoo.foamAddContainer1.childCount + shampoo.foamAddContainer2.childCount);
 
-        Play11.Drag(view.dogFoodTool, bowl);
+        MiniGamePlay.Drag(view.dogFoodTool, bowl);
         Assert.True(Scene.RunUntil(() => view.dogAnim.currentStateName == "max_eating", 8f));
-        Play11.Drag(view.dogCupTool, bowl);
+        MiniGamePlay.Drag(view.dogCupTool, bowl);
         Assert.True(Scene.RunUntil(() => view.dogBasin == null, 15f));
         Assert.Equal(new[] { "max_shower", "max_swing", "max_eating", "max_drink" }, view.dogAnim.stateHistory);
 
@@ -99,7 +99,27 @@ public class DogCareTests
         Assert.False(view.defaultCollar.activeSelf);
 
         EngineHost.Click(ui.buttonFinish);
-        Play11.ArrivesAt("MapPage", 5f);
+        MiniGamePlay.ArrivesAt("MapPage", 5f);
         Assert.Equal(5, UnlockManager.instance.GetUnlockMapLevel());
+    }
+
+    // Collar choices: the first and then every third plays one of the page's dress-up lines.
+    [Fact]
+    public void CollarChoicesPlayTheDressLines()
+    {
+        MiniGamePlay.Arrive("CleanAndFeedDog", Build, () => page != null);
+        page.StartDogDressup();
+        var bar = page.uiController.collarIconBar;
+        Assert.True(Scene.RunUntil(() => bar.gameObject.activeInHierarchy));
+        EngineHost.Reports.Clear();
+        Random.InitState(7);
+
+        for (int i = 0; i < 30; i++) EngineHost.Click(bar.GetChild(i % 3));
+
+        var dressLines = new[] { "Pretty", "MyFavorite", "Cool", "Great", "Perfect", "Cute" };
+        var lines = EngineHost.Reports.Select(r => r.Substring(r.IndexOf(' ') + 1)).Where(dressLines.Contains).ToArray();
+        Assert.Equal(10, lines.Length);
+        Assert.Contains(lines, l => l == "Pretty" || l == "MyFavorite" || l == "Cute");
+        Scene.NoErrors();
     }
 }

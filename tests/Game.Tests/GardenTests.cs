@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 14: the garden - the scene lock, the dialog, the pest round, the nine flowers, and the closing dialog
+// The garden - the scene lock, the dialog, the pest round, the nine flowers, and the closing dialog
 // back to the map; and the pest round's rules.
 public class GardenTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: hide and seek, reached from the map on the way to the laundry. The locked scene opens by a video;
+// Hide and seek, reached from the map on the way to the laundry. The locked scene opens by a video;
 // the dialog, the tip and the countdown lead into the round; a tie offers a retry; a win goes on to LaundryScene.
 public class HiddenTests
 {

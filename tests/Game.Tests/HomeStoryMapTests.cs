@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 2, 3 and 4: the home page, the story page and the map, built as their scenes hold them.
+// The home page, the story page and the map, built as their scenes hold them.
 public class HomeStoryMapTests
 {
     static RectTransform Ui(string name, Transform parent, float y = 0)
@@ -15,7 +15,7 @@ public class HomeStoryMapTests
 
     static void ClickIn(Component root, string path) { EngineHost.Click(root.transform.Find(path).gameObject); }
 
-    // Job 2: the intro, the audio toggle, Escape's quit prompt, the arrival interstitial and Play.
+    // The home page: the intro, the audio toggle, Escape's quit prompt, the arrival interstitial and Play.
     [Fact]
     public void HomePageRunsItsIntroAndPlayGoesToTheStory()
     {
@@ -89,7 +89,7 @@ public class HomeStoryMapTests
         return view;
     }
 
-    // Job 3: Kylie's line, the four panels, then the map; Skip goes there at once.
+    // The story page: Kylie's line, the four panels, then the map; Skip goes there at once.
     [Fact]
     public void StoryPlaysToTheMapOrSkipsThere()
     {
@@ -141,7 +141,7 @@ public class HomeStoryMapTests
 
     static Transform Chapter(GameObject map, int i) { return map.transform.Find("MapView/Menus/" + i); }
 
-    // Job 4: unlocked chapters are lit and tappable, a tap sets the next mini-game and loads the chapter.
+    // The map: unlocked chapters are lit and tappable, a tap sets the next mini-game and loads the chapter.
     [Fact]
     public void MapOpensTheUnlockedChapters()
     {
@@ -175,7 +175,7 @@ public class HomeStoryMapTests
         Assert.Equal("CleanBathroom", EngineHost.ActiveScene);
     }
 
-    // Job 4's rules: a newly unlocked chapter is revealed before it can be tapped; a finished level
+    // The map's rules: a newly unlocked chapter is revealed before it can be tapped; a finished level
     // brings the rate-us pop-up once, and never again.
     [Fact]
     public void NewChapterIsRevealedAndRatingIsAskedOnce()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 6: rubbish to the bin, then mop, spray and rag over the dirt; the bar fills and the dish game starts.
+// The kitchen clean: rubbish to the bin, then mop, spray and rag over the dirt; the bar fills and the dish game starts.
 public class KitchenCleanTests
 {
     // The water's box is wider than the wall's; its square picture then runs past the wiped rows.

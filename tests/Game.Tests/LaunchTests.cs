@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the splash sends its screen event, preloads ads, applies the stored audio setting and, after its
+// The launch: the splash sends its screen event, preloads ads, applies the stored audio setting and, after its
 // wait, goes through a Loading to the home page.
 public class LaunchTests
 {

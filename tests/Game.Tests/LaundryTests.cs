@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 9: the laundry. Sort sixteen clothes into the white and the colour basin, wash each load in the machine
+// The laundry. Sort sixteen clothes into the white and the colour basin, wash each load in the machine
 // (door, basin, detergent box, detergent, start, door, empty into the big basin), hang all sixteen, Finish.
 public class LaundryTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 25: the parts that no code of the first commit references, each as a scene would hold it.
+// The loose parts that no other game code references, each as a scene would hold it.
 public class LoosePartsTests
 {
     static void Move(Vector3 world, int frames) { EngineHost.PointerMove(EngineHost.ScreenOf(world), frames); }
@@ -60,7 +60,7 @@ public class LoosePartsTests
         bar.bar = Scene.Add<Image>("Bar", bar.transform, true);
         var stars = Scene.Add<ParticleSystem>("Stars", bar.transform, true);
         var kitchen = Scene.Add<KitchenManager>("KitchenManager");
-        kitchen.enabled = false; // the kitchen's own cleaning game (job 6) is not played here
+        kitchen.enabled = false; // the kitchen's own cleaning game is not played here
         kitchen.uiController = ui;
 
         var heap = Scene.Make("Dirt").transform;

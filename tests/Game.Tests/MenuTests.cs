@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 18, 19 and 21: the top-right menu, the back-to-map button and the rate-us pop-up.
+// The top-right menu, the back-to-map button and the rate-us pop-up.
 public class MenuTests
 {
     static void ClickIn(Component root, string path) { EngineHost.Click(root.transform.Find(path).gameObject); }
@@ -33,7 +33,7 @@ public class MenuTests
         return menu;
     }
 
-    // Job 18: the list closes and opens, audio, rate us, shop, reset after a yes, and home.
+    // The top-right menu: the list closes and opens, audio, rate us, shop, reset after a yes, and home.
     [Fact]
     public void TopRightMenuDoesWhatItsButtonsSay()
     {
@@ -79,19 +79,13 @@ public class MenuTests
         Assert.Equal(3, UnlockManager.instance.GetUnlockMapLevel());
     }
 
-    // Stands for a mini-game's UI on the Canvas, which pauses on OnCameraStart.
-    class PausingUI : MonoBehaviour
-    {
-        public int pauses;
-        void OnCameraStart() { pauses++; }
-    }
-
-    // Job 19: the mini-game pauses and the alert asks; no stays, yes loads the map.
+    // The back-to-map alert: the garden's pest game pauses behind it (its UI on the Canvas takes
+    // OnCameraStart); no stays, yes loads the map.
     [Fact]
     public void BackToMapAsksFirst()
     {
-        Scene.New("PillowBattle");
-        var ui = Scene.Canvas.gameObject.AddComponent<PausingUI>();
+        Scene.New("GardenScene");
+        var pests = PageServicesTests.RunPests(PageServicesTests.Garden(false));
         var button = Scene.Make("BtnMap", null, true);
         button.AddComponent<Image>();
         button.AddComponent<Button>().onClick.AddPersistentListener(button.AddComponent<MapButtonController>(), "OnClickButton");
@@ -100,15 +94,16 @@ public class MenuTests
         {
             EngineHost.Click(button);
             EngineHost.Step(1f);
+            Assert.True((bool)pests.Get("m_isPause"));
+            Assert.NotNull(Scene.Canvas.Find("PausePopUp(Clone)"));
             ClickIn(Object.FindObjectOfType<BackMapAlertPopController>(), yes ? "Container/BtnYes" : "Container/BtnNo");
             EngineHost.Step(1f);
-            Assert.Equal(yes ? "MapPage" : "PillowBattle", EngineHost.ActiveScene);
+            Assert.Equal(yes ? "MapPage" : "GardenScene", EngineHost.ActiveScene);
         }
-        Assert.Equal(2, ui.pauses);
         Scene.NoErrors();
     }
 
-    // Job 21: rate reaches the store's rating page; close takes the pop-up away.
+    // Rate us: rate reaches the store's rating page; close takes the pop-up away.
     [Fact]
     public void RateUsOpensTheStoreAndCloses()
     {

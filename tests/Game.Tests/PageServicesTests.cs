@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 17, 20, 22, 23: unlock-all in a page, the photo, the banner and pause, the more-games button.
-// The pages are built as their scenes hold them (shared with ShopTests).
+// Unlock-all in a page, the photo, the banner and pause, the more-games button.
+// The pages are built as their scenes hold them (shared with ShopTests and MenuTests).
 public class PageServicesTests
 {
     static RectTransform UI(string name, Transform parent = null) { return (RectTransform)Scene.Make(name, parent, true).transform; }
@@ -114,6 +114,19 @@ public class PageServicesTests
 
     internal static void Press(Component root, string path) { EngineHost.Click(root.transform.Find(path).gameObject); }
 
+    // Kylie's dialog lines, the tip and the countdown: the garden's pest game runs.
+    internal static PyrethroidViewController RunPests(GardenManager page)
+    {
+        EngineHost.Step(1.5f);
+        for (int i = 0; i < 6; i++) EngineHost.AnimationEvent(page.appPauseStopAnimators[0].gameObject, "OnAnimationOverCallBack");
+        EngineHost.Step(2.5f);
+        Press(GameTipAlertPopController.instance, "Container/BtnClose");
+        EngineHost.Step(0.5f);
+        EngineHost.AnimationEvent(Scene.Canvas.Find("CountDown(Clone)").gameObject, "OnAnimationOverCallBack");
+        Assert.True(page.pyrethroidController.gameIsRunning);
+        return page.pyrethroidController;
+    }
+
     [Fact]
     public void UnlockAllBringsTheTopUiBackAndOpensTheIcons()
     {
@@ -185,14 +198,8 @@ public class PageServicesTests
         Assert.True(kylie.enabled);
         Assert.True(voice.isPlaying);
 
-        // Dialog lines, tip, countdown: the pest game runs; taking a photo pauses it (OnCameraStart).
-        for (int i = 0; i < 6; i++) EngineHost.AnimationEvent(kylie.gameObject, "OnAnimationOverCallBack");
-        EngineHost.Step(2.5f);
-        Press(GameTipAlertPopController.instance, "Container/BtnClose");
-        EngineHost.Step(0.5f);
-        EngineHost.AnimationEvent(Scene.Canvas.Find("CountDown(Clone)").gameObject, "OnAnimationOverCallBack");
-        var pests = page.pyrethroidController;
-        Assert.True(pests.gameIsRunning);
+        // Taking a photo pauses the pest game (OnCameraStart).
+        var pests = RunPests(page);
         EngineHost.Click(CameraButton());
         EngineHost.Step(0.5f);
         Press(Object.FindObjectOfType<PhotoPopUp>(), "Container/BtnClose");

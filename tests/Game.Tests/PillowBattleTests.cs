@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 5: the pillow battle of chapter 1, reached from the map through a Loading.
+// The pillow battle of chapter 1, reached from the map through a Loading.
 public class PillowBattleTests
 {
     // The PillowBattle scene's objects: the page, the living room with Alex's four hiding spots, the

@@ -39,22 +39,6 @@ public class PopUpTests
         Scene.NoErrors();
     }
 
-    [Fact]
-    public void GameTipShowsItsTextAndClosesToItsCallback()
-    {
-        Scene.New("PillowBattle");
-        bool closed = false;
-        var tip = GameTipAlertPopController.CreateAlert();
-        tip.Show("Tap Alex!", () => closed = true);
-        EngineHost.Step(1f);
-        Assert.Contains(tip.GetComponentsInChildren<Text>(), t => t.text == "Tap Alex!");
-        EngineHost.Click(tip.GetComponentsInChildren<Button>().First());
-        EngineHost.Step(1f);
-        Assert.True(closed);
-        Assert.True(tip == null);
-        Scene.NoErrors();
-    }
-
     // Each chapter dialog's intro runs to onComplete as its characters' clips end.
     [Theory]
     [InlineData("Housework1Dialog")]

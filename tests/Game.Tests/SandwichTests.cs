@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 10: cut, toast, stack in order with a sauce, feed Alex; Finish unlocks level 4.
+// The sandwich: cut, toast, stack in order with a sauce, feed Alex; Finish unlocks level 4.
 public class SandwichTests
 {
     static readonly string[] Layers = { "BreakPiece", "CheesePiece", "TomatoPiece", "HamPiece", "Cai", "BreakPieceTop" };
@@ -14,7 +14,7 @@ public class SandwichTests
     // A piece with its tip; dropped on the target it calls listener.method(piece), the view's by default.
     Transform Piece(string name, Transform parent, float x, Collider2D target, string method, Object listener = null)
     {
-        var go = Play11.Draggable(name, parent, new Vector3(x, 0, -0.1f));
+        var go = MiniGamePlay.Draggable(name, parent, new Vector3(x, 0, -0.1f));
         Scene.Make("Tip", go.transform).SetActive(false);
         go.DropsOn(target, listener ?? view, method, go.transform);
         return go.transform;
@@ -27,8 +27,8 @@ public class SandwichTests
         split.steps = new[] { "Whole", "Rest", "Falling" }.Select(n => Scene.Make(n, split.transform)).Concat(cut.Select(c => c.gameObject)).ToArray();
         foreach (var s in split.steps.Skip(1)) s.SetActive(false);
         foreach (var c in cut) c.SetParent(split.transform, false);
-        split.knifeMaxY = Play11.At("KnifeMax", split.transform, 0.5f, 1.5f);
-        split.knifeMinY = Play11.At("KnifeMin", split.transform, 0.5f, -0.5f);
+        split.knifeMaxY = MiniGamePlay.At("KnifeMax", split.transform, 0.5f, 1.5f);
+        split.knifeMinY = MiniGamePlay.At("KnifeMin", split.transform, 0.5f, -0.5f);
         split.gameObject.SetActive(false);
         return split;
     }
@@ -38,7 +38,7 @@ public class SandwichTests
         page = Scene.Add<BreakSceneManager>("BreakSceneManager");
         page.preLoadImages.Add("Break/table.png");
         var v = view = page.gameViewController = Scene.Add<BreakGameViewController>("Kitchen");
-        v.mask = Play11.Mask();
+        v.mask = MiniGamePlay.Mask();
         v.table = Scene.Add<SpriteRenderer>("Table", v.transform);
         var board = Scene.Sprite("Board", new Vector3(-9, -1.36f, 0), v.transform, 1.5f).GetComponent<Collider2D>();
         board.enabled = false;
@@ -52,14 +52,14 @@ public class SandwichTests
         foreach (var l in layers) l.gameObject.SetActive(false);
         Scene.Add<SpriteRenderer>("Sauce", layers[0]);
 
-        v.knifeToolPrefab = Play11.Draggable("Knife", null, new Vector3(0, -20, 0)).AddComponent<KitchenKnifeTool>();
+        v.knifeToolPrefab = MiniGamePlay.Draggable("Knife", null, new Vector3(0, -20, 0)).AddComponent<KitchenKnifeTool>();
         v.knifeToolPrefab.tip = Scene.Make("Tip", v.knifeToolPrefab.transform);
 
         var toaster = v.mianBaojiTool = Scene.Sprite("Toaster", new Vector3(9, 2, 0), v.transform, 1.5f).AddComponent<MianBaoJiTool>();
         toaster.gameObject.AddComponent<SpriteLayerInputManager>().enabled = false;
-        toaster.top = Play11.At("Top", toaster.transform, 0, 1);
-        toaster.bottom = Play11.At("Bottom", toaster.transform, 0, 0);
-        toaster.onoff = Play11.At("Switch", toaster.transform, 1.3f, 0.712f).gameObject.AddComponent<BoxCollider2D>();
+        toaster.top = MiniGamePlay.At("Top", toaster.transform, 0, 1);
+        toaster.bottom = MiniGamePlay.At("Bottom", toaster.transform, 0, 0);
+        toaster.onoff = MiniGamePlay.At("Switch", toaster.transform, 1.3f, 0.712f).gameObject.AddComponent<BoxCollider2D>();
         toaster.offFlag = Scene.Add<SpriteRenderer>("OffFlag", toaster.transform);
         toaster.tips = Scene.Make("Tips", toaster.transform).transform;
         toaster.bakeBreakPiece = Piece(Layers[0], toaster.transform, 0, plate, "AddPieceToPan");
@@ -98,13 +98,13 @@ public class SandwichTests
 
     Transform Layer(string name) { return view.panzi.Find(name) ?? view.sandwichContainer.Find(name); }
 
-    static void Drag(Transform piece, Transform to) { Play11.Drag(piece, to.position); }
+    static void Drag(Transform piece, Transform to) { MiniGamePlay.Drag(piece, to.position); }
 
     void Cut()
     {
         KitchenKnifeTool knife = null;
         Assert.True(Scene.RunUntil(() => (knife = view.GetComponentInChildren<KitchenKnifeTool>()) != null, 8f));
-        Play11.Drag(knife, knife.minY.position);
+        MiniGamePlay.Drag(knife, knife.minY.position);
         EngineHost.Step(1.2f);
     }
 
@@ -122,10 +122,10 @@ public class SandwichTests
     // then the bottom slice on the board.
     Transform PlayToTheBoard()
     {
-        Play11.Arrive("BreakScene", Build, () => page != null);
-        Play11.Line(page.dialogController.alex, "alex_Launch_Break_Hey");
-        Play11.Line(page.dialogController.kylie, "kylie_LaunchBreak_Seriously");
-        Play11.Line(page.dialogController.kylie, "kylie_LaunchBreak_OKIllmakeyou");
+        MiniGamePlay.Arrive("BreakScene", Build, () => page != null);
+        MiniGamePlay.Line(page.dialogController.alex, "alex_Launch_Break_Hey");
+        MiniGamePlay.Line(page.dialogController.kylie, "kylie_LaunchBreak_Seriously");
+        MiniGamePlay.Line(page.dialogController.kylie, "kylie_LaunchBreak_OKIllmakeyou");
         Cut();
         Cut();
         Toast(slices[0], view.mianBaojiTool.bakeBreakPiece);
@@ -160,8 +160,8 @@ public class SandwichTests
         var finish = page.uiController.buttonFinish;
         Assert.True(Scene.RunUntil(() => sandwich == null && finish.transform.localPosition.x < -50, 5f));
         EngineHost.Click(finish);
-        Play11.Line(page.dialogController.alex, "alex_Launch_Break_Hey_B", 6f);
-        Play11.ArrivesAt("MapPage", 5f);
+        MiniGamePlay.Line(page.dialogController.alex, "alex_Launch_Break_Hey_B", 6f);
+        MiniGamePlay.ArrivesAt("MapPage", 5f);
         Assert.Equal(4, UnlockManager.instance.GetUnlockMapLevel());
     }
 

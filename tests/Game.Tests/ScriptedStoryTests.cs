@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 24: a CSV script moves, turns, animates and fades its characters, types their lines into the bubble
+// The scripted story: a CSV script moves, turns, animates and fades its characters, types their lines into the bubble
 // on the speaker's side, and ends with OnStoryHideAction.
 public class ScriptedStoryTests
 {
@@ -89,13 +89,5 @@ public class ScriptedStoryTests
         Assert.Null(GameObject.Find("/Canvas/StoryMask"));
         Assert.Null(Shown("Right"));
         Scene.NoErrors();
-    }
-
-    [Fact]
-    public void QuotedCellKeepsItsCommas()
-    {
-        var table = CSV.Decode("a,\"b, c\",d\r\n1,2,3");
-        Assert.Equal(new[] { "a", "b, c", "d" }, table[0]);
-        Assert.Equal(new[] { "1", "2", "3" }, table[1]);
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15, 16: the shop that a purchase-locked icon opens; the video alert of a locked scene or icon.
+// The shop that a purchase-locked icon opens; the video alert of a locked scene or icon.
 // The store answers unpaid and no ad is ready unless the test says otherwise.
 public class ShopTests
 {
