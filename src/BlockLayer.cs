@@ -8,9 +8,9 @@ public class BlockLayer : MonoBehaviour {
 
     static BlockLayer m_instance;
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 
-        // Set in Start rather than Show, so a Remove in the same frame as Show finds no instance.
+        // Set in Awake, while Show instantiates it, so a Remove in the same frame as Show finds it.
         m_instance = this;
 	}
 	
@@ -37,7 +37,11 @@ public class BlockLayer : MonoBehaviour {
 
     public void Dispose()
     {
-        Destroy(m_instance.gameObject);
-        m_instance = null;
+        // A delayed Dispose removes its own blocker, and leaves a newer one tracked.
+        Destroy(gameObject);
+        if (m_instance == this)
+        {
+            m_instance = null;
+        }
     }
 }

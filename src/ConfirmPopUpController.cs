@@ -23,7 +23,7 @@ public class ConfirmPopUpController : MonoBehaviour
 
     void Awake()
     {
-        // The newest dialog replaces the static reference; OnDestroy clears it even if a newer one
+        // The newest dialog replaces the static reference; OnDestroy clears it only if no newer one
         // took over.
         instance = this;
 
@@ -116,6 +116,9 @@ public class ConfirmPopUpController : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 }

@@ -77,6 +77,8 @@ public class DialogViewController : MonoBehaviour {
         // breaks never shift.
         dialogText.text = "<color='" + m_colorHide + "'>" + dialogText.text + "</color>";
         //延迟delay秒后开始，在during秒内逐字调用Print()
+        // A line still typing stops first, so only the new one types.
+        CancelInvoke("Print");
         InvokeRepeating("Print", delay, during / m_info.Length);
     }
     /// <summary>

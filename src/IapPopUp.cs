@@ -32,14 +32,14 @@ public class IapPopUp : MonoBehaviour
 		if (btnClose) {
 			btnClose.transform.localScale = Vector3.zero;
 		}
-		// Without an Animator the dialog animates itself in; with one, the animation is expected
-		// to call OnPopIn.
+		// Without an Animator the dialog animates itself in and then calls OnPopIn; with one, the
+		// animation is expected to call OnPopIn.
 		if (GetComponent<Animator>() == null) {
 			mask.color = new Color (0, 0, 0, 0);
 			container.localScale = Vector3.zero;
 
 			mask.DOFade (0.5f, 0.3f);
-			container.DOScale (1.0f, 0.4f).SetDelay (0.2f).SetEase (Ease.OutBack);
+			container.DOScale (1.0f, 0.4f).SetDelay (0.2f).SetEase (Ease.OutBack).OnComplete (OnPopIn);
 		} else {
 		}
 	}

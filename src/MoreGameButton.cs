@@ -423,17 +423,17 @@ public class MoreGameButton : MonoBehaviour, IMoreGameInterface {
         if (www.isDone)
         {
             var t = www.textureNonReadable;
-            t.wrapMode = TextureWrapMode.Clamp;
             if(t != null)
             {
+                t.wrapMode = TextureWrapMode.Clamp;
                 sr.sprite = Sprite.Create(t,new Rect(0,0,t.width,t.height),Vector2.one*0.5f);
             }   
         }
+        www.Dispose();
         
         if (callBack != null) {
             callBack();
         }
-        www.Dispose();
 	}
     void OnDestroy()
     {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// 以CSV为模型格式的简单剧情系统
@@ -50,14 +51,14 @@ public class SimpleStoryModel {
                         currentSingle.value = value;
                         break;
                     case "during":
-                        // float.Parse uses the current culture's decimal separator.
-                        currentSingle.during = float.Parse(value);
+                        // The sheet's numbers use a dot as decimal separator, whatever the device's culture.
+                        currentSingle.during = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                     case "anim":
                         currentSingle.anim = value;
                         break;
                     case "wait":
-                        currentSingle.wait = float.Parse(value);
+                        currentSingle.wait = float.Parse(value, CultureInfo.InvariantCulture);
                         break;
                 }
             }

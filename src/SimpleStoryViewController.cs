@@ -4,6 +4,7 @@ using UnityEngine;
 using DG.Tweening;
 using System;
 using UnityEngine.UI;
+using System.Globalization;
 
 /// <summary>
 /// 简单剧情系统的逻辑类
@@ -57,8 +58,8 @@ public class SimpleStoryViewController : MonoBehaviour {
     /// 解析剧情关卡行为
     /// </summary>
     protected virtual IEnumerator ParseStory(SimpleStoryVO vo) {
-        // Actions are matched case-insensitively. An unmatched action ends the chain silently.
-        string action = vo.action.ToLower();
+        // Actions are matched case-insensitively. An unmatched or empty action ends the chain silently.
+        string action = vo.action == null ? string.Empty : vo.action.ToLower();
         switch (action) {
             case "interval":
                 yield return new WaitForSeconds(vo.during + vo.wait);
@@ -109,7 +110,7 @@ public class SimpleStoryViewController : MonoBehaviour {
                 // is ignored.
                 string[] temp = vo.value.Split(',');
                 if (temp.Length == 3) {
-                    Vector3 pos = new Vector3(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2]));
+                    Vector3 pos = new Vector3(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture));
                     // The tween is not awaited. If wait is shorter than during, the next step
                     // starts mid-move.
                     target.transform.DOLocalMove(pos, vo.during);
@@ -129,7 +130,7 @@ public class SimpleStoryViewController : MonoBehaviour {
                 Vector3 sc = target.transform.localScale;
                 // Sets x scale rather than multiplying it. "-1" mirrors the sprite and leaves y
                 // and z untouched.
-                sc.x = float.Parse(vo.value);
+                sc.x = float.Parse(vo.value, CultureInfo.InvariantCulture);
                 target.transform.localScale = sc;
             }
         }
@@ -156,7 +157,7 @@ public class SimpleStoryViewController : MonoBehaviour {
         GameObject target = GameObject.Find(vo.target);
         if (target) {
             if (vo.value != null) {
-                float fade = float.Parse(vo.value);
+                float fade = float.Parse(vo.value, CultureInfo.InvariantCulture);
                 // The fade acts on the shared material, so every renderer using it fades too.
                 Material m = target.GetComponentInChildren<SpriteRenderer>().sharedMaterial;
                 m.DOFade(fade, vo.during);

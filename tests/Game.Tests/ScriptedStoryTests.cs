@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,6 +39,21 @@ public class ScriptedStoryTests
         return dialog;
     }
 
+    // The story object as the scene holds it: hidden, its script and its two bubble prefabs set.
+    static SimpleStoryViewController Story(string script)
+    {
+        var prefabs = Scene.Make("Prefabs");
+        prefabs.SetActive(false);
+        var holder = Scene.Make("Story");
+        holder.SetActive(false);
+        var story = holder.AddComponent<SimpleStoryViewController>();
+        story.storyCSV = new TextAsset(script);
+        story.leftDialogPrefab = Bubble(prefabs.transform, "Left", -300);
+        story.rightDialogPrefab = Bubble(prefabs.transform, "Right", 300);
+        holder.SetActive(true);
+        return story;
+    }
+
     static DialogViewController Shown(string name)
     {
         return Scene.Canvas.GetComponentsInChildren<DialogViewController>().FirstOrDefault(d => d.name == name + "(Clone)");
@@ -49,16 +65,8 @@ public class ScriptedStoryTests
         Scene.New("StoryPage");
         var kylie = Character("Kylie", -3);
         var alex = Character("Alex", 3);
-        var prefabs = Scene.Make("Prefabs");
-        prefabs.SetActive(false);
-
-        var holder = Scene.Make("Story");
-        holder.SetActive(false);
-        var story = holder.AddComponent<SimpleStoryViewController>();
-        story.storyCSV = new TextAsset(Script);
-        story.leftDialogPrefab = Bubble(prefabs.transform, "Left", -300);
-        story.rightDialogPrefab = Bubble(prefabs.transform, "Right", 300);
-        holder.SetActive(true);
+        var story = Story(Script);
+        var holder = story.gameObject;
         Assert.False(holder.activeSelf);
         bool hidden = false;
         story.OnStoryHideAction += () => hidden = true;
@@ -89,5 +97,44 @@ public class ScriptedStoryTests
         Assert.Null(GameObject.Find("/Canvas/StoryMask"));
         Assert.Null(Shown("Right"));
         Scene.NoErrors();
+    }
+
+    // A blank row pauses the script until the next NextStep; the numbers read the same under a comma-decimal
+    // culture; a line typed again while typing restarts at the bubble's own pace.
+    [Fact]
+    public void BlankRowPausesNumbersReadAlikeAndARetypedLineKeepsItsPace()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Scene.New("StoryPage");
+            var kylie = Character("Kylie", -3);
+            var story = Story("target,action,value,during,anim,wait\r\n" +
+                "Kylie,move_to,\"-1.5,0.5,0\",0.2,,0.3\r\n" +
+                ",,,,,\r\n" +
+                "Kylie,face,-1,,,0\r\n" +
+                "Kylie,say,The first line is long,3,,0\r\n");
+            story.NextStep();
+            EngineHost.Step(1f);
+            Assert.Equal(new Vector3(-1.5f, 0.5f, 0), kylie.transform.localPosition);
+            Assert.Equal(1f, kylie.transform.localScale.x);
+
+            story.NextStep();
+            Assert.True(Scene.RunUntil(() => Shown("Left") != null, 1f));
+            Assert.Equal(-1f, kylie.transform.localScale.x);
+            var bubble = Shown("Left");
+            EngineHost.Step(0.25f);
+            bubble.SetText("Hi, Alex!");
+            EngineHost.Step(0.4f);
+            Assert.NotEqual("Hi, Alex!", bubble.dialogText.text);
+            EngineHost.Step(0.5f);
+            Assert.Equal("Hi, Alex!", bubble.dialogText.text);
+            Scene.NoErrors();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

@@ -30,10 +30,11 @@ public class ShopTests
 
         Press(shop, "BtnBuy");
         Assert.True(Object.FindObjectOfType<BlockLayer>());
+        EngineHost.Step(0.5f);
+        Press(shop, "BtnRestore"); // while the purchase's blocker waits out its delay
         EngineHost.Step(2.5f);
         Assert.False(Object.FindObjectOfType<BlockLayer>());
-        Press(shop, "BtnRestore");
-        EngineHost.Frames(2);
+        Assert.Equal(Vector3.one, shop.btnClose.transform.localScale);
         Assert.Equal(new[] { " | Purchase failed.",
             " | We could not find any previous purchases. No purchases were restored.Please check your device settings and storage and try again later.." }, Alerts);
         Assert.False(UnlockManager.instance.GetUnlockAll());
@@ -54,6 +55,10 @@ public class ShopTests
         Press(shop, "BtnClose");
         EngineHost.Step(1f);
         Assert.False(shop);
+        BlockLayer.Show(); // a store call that ends in the frame it began
+        BlockLayer.Remove(2f);
+        EngineHost.Step(2.5f);
+        Assert.False(Object.FindObjectOfType<BlockLayer>());
         Scene.NoErrors();
         Messenger.RemoveListener("event_unlock_all", onUnlockAll);
     }
