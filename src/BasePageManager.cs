@@ -76,7 +76,7 @@ public abstract class BasePageManager : MonoBehaviour
 
     /// <summary>
     /// The cached images belong to the page: they are freed with it, and the next page loads its
-    /// own. (Pages also free cached sprites they replace, e.g. the bathroom carpet.)
+    /// own.
     /// </summary>
     protected virtual void OnDestroy()
     {

@@ -143,8 +143,8 @@ public class BathroomViewController : MonoBehaviour {
 			Sprite s = Sprite.Create(t , new Rect(0,0,t.width,t.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect );
 
 			// The old runtime sprite and texture are destroyed to free memory before the new
-			// sprite takes their place.
-			if (render.sprite && render.sprite.texture) {
+			// sprite takes their place; a sprite from the page's cache is left to the cache.
+			if (render.sprite && render.sprite.texture && !BasePageManager.cacheSprite.ContainsValue (render.sprite)) {
 				UnityEngine.Object.DestroyImmediate (render.sprite.texture, false);
 				UnityEngine.Object.DestroyImmediate (render.sprite, false);
 			}

@@ -338,6 +338,8 @@ public class BreakGameViewController : MonoBehaviour {
             piece.gameObject.layer = LayerMask.NameToLayer("DropLayer");
             Destroy(caiBan.GetComponent<Collider2D>());
         }
+        // Stops the tip's pulse so it can't override the scales set below.
+        piece.DOKill();
         piece.localScale = Vector3.one;
         float offsetX=0, offsetY = 0;
         if (m_step == 2)

@@ -390,7 +390,10 @@ public class DogShampooTool : MonoBehaviour {
 
 
 			if (m_isMouseMoved && hand) {
-				hand.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				// The hand keeps its own depth, in front of the camera's near plane.
+				Vector3 handPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				handPos.z = hand.position.z;
+				hand.position = handPos;
 				AddFoam (hand.position);
 			}
 		}

@@ -12,10 +12,12 @@ public class Flower : MonoBehaviour {
         }
         set {
             // Sprite 2 appears when the value crosses 0.5 upward; sprite 1 at 1 or more, and the
-            // collider is then removed so the flower can't be tended further.
+            // collider is then removed so the flower can't be tended further. One assignment may
+            // cross both.
             if (m_value < 0.5f && value > 0.5f) {
                 ChangeSprite(2);
-            } else if (m_value < 1 && value >= 1) {
+            }
+            if (m_value < 1 && value >= 1) {
                 ChangeSprite(1);
                 Collider2D collider = GetComponent<Collider2D>();
                 if (collider) {

@@ -115,8 +115,8 @@ public class GardenUIController : MonoBehaviour {
 	}
 
 	void OnApplicationPause (bool flag) {
-		// Shows at most one pause popup, and only while the pest game is active.
-		if(GardenManager.instance.pyrethroidController.isActiveAndEnabled && flag && m_pausePop == null) {
+		// Shows at most one pause popup, and only while the pest game exists and is active.
+		if(GardenManager.instance.pyrethroidController && GardenManager.instance.pyrethroidController.isActiveAndEnabled && flag && m_pausePop == null) {
 			GardenManager.instance.pyrethroidController.Pause();
 
 			// A countdown still playing is replaced by the popup, so it cannot start the round

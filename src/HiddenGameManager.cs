@@ -179,9 +179,8 @@ public class HiddenGameManager : GamePageManager
 			});
 			return;
         }
-		AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win", 1f, 0f);
-		// The win sound plays for a loss too; only isWin tells the dialog the outcome.
 		bool isWin = m_hitCount > oppponentScore;
+		if(isWin) AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win", 1f, 0f);
         if(m_dialogController) {
 			m_dialogController.ShowResultDialog(isWin);
 		}
@@ -210,9 +209,9 @@ public class HiddenGameManager : GamePageManager
 	
 	void Update() {
 	    if(!m_isPause && m_isRunningGame) {
-		    // m_currentTick starts as a whole number and drops by exactly 1 each frame, so the
-		    // equality check reaches 0.
-		    if (m_currentTick == 0) {
+		    // m_currentTick drops by 1 each frame; a time that isn't a whole number of frames ends
+		    // below 0 rather than on it.
+		    if (m_currentTick <= 0) {
 		        uiController.timeText.text = "0";
                 StopGame();
 		        return;

@@ -133,6 +133,8 @@ public class KitchenCleanDishController : MonoBehaviour {
 				Destroy(trans.gameObject);
 
 				mask.DOFade(0.6f, 0.25f);
+				// The previous dish's pulse is stopped so loops don't pile up on the tool.
+				mianTool.transform.DOKill();
 				mianTool.transform.DOScale(0.8f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 				mianTool.GetComponent<Collider2D>().enabled = true;
 				maoJingTool.GetComponent<Collider2D>().enabled = false;
@@ -248,6 +250,7 @@ public class KitchenCleanDishController : MonoBehaviour {
 					maoJingTool.cols = waterDrops.ToArray();
 					maoJingTool.Init(waterDrops.Count);
 					maoJingTool.GetComponent<Collider2D>().enabled = true;
+					maoJingTool.transform.DOKill();
 					maoJingTool.transform.DOScale(0.8f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 
 					mianTool.GetComponent<Collider2D>().enabled = false;

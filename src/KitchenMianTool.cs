@@ -176,7 +176,7 @@ public class KitchenMianTool :MonoBehaviour
                     m_render.sprite = m_default;
                     if(draggingTip)
                     {
-                    draggingTip.SetActive(true);
+                    draggingTip.SetActive(false);
                     }
 
                     if(onComplete!=null)

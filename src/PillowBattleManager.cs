@@ -178,11 +178,10 @@ public class PillowBattleManager : GamePageManager {
 			});
 
 		}else {
-			AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win");
-
 			// The player's score is Kylie's, so a win means more hits on the brother than taken
 			// from him.
 			bool win = m_kylieHitCount > m_alexHitCount;
+			if(win) AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win");
 			if(m_dialogController) {
 				m_dialogController.ShowResultDialog(win);
 			}
@@ -223,9 +222,9 @@ public class PillowBattleManager : GamePageManager {
 
 	void Update () {
 		if(!m_isPause && m_isRunningGame) {
-			// The tick count starts whole and drops by exactly one per frame, so it lands on zero
-			// exactly and the equality check is reached.
-			if(m_currentTick == 0) {
+			// The tick count drops by one per frame; a time that isn't a whole number of frames
+			// ends below zero rather than on it.
+			if(m_currentTick <= 0) {
 				uiController.timeText.text = "0";
 				StopGame();
 			}else {

@@ -62,7 +62,7 @@ public class PyrethroidViewController : MonoBehaviour {
 	void Update () {
 		if(!m_isPause && m_gameIsRunning) {
 			// Time up counts as a win only when the hit count reaches maxHitPests.
-			if(m_currentTick == 0) {
+			if(m_currentTick <= 0) {
 				GardenManager.instance.uiController.timeText.text = "0";
 				if(m_hitPestCount >= maxHitPests){
                     Complete();	
@@ -168,7 +168,7 @@ public class PyrethroidViewController : MonoBehaviour {
 		worm.transform.localScale = Vector3.zero;
 		// The collider is enabled only after the grow-in finishes, so a worm cannot be tapped
 		// while scaling up.
-		yield return worm.transform.DOScale(1, 0.15f).WaitForCompletion();
+		yield return worm.transform.DOScale(1, 0.15f).SetDelay(delay).WaitForCompletion();
 		worm.GetComponentInChildren<Animator>().Play("Move");
 		worm.enabled = true;
 		// A zero-length tween used as a timer: the worm hides itself after 2.5 to 3 seconds unless

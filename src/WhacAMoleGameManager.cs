@@ -106,6 +106,9 @@ public class WhacAMoleGameManager : GamePageManager
                         StartMiniGame();
                     }
                     break;
+                default:
+                    StartMiniGame();
+                    break;
             }
         }
         else
@@ -186,8 +189,8 @@ public class WhacAMoleGameManager : GamePageManager
             }
             else
             {
-                AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win");
                 bool wonGame = m_hitHammerCount > oppponentScore;
+                if (wonGame) AudioManager.Instance.PlaySoundEffect("InGame/mini_game_win");
                 if (m_dialogController)
                     m_dialogController.ShowResultDialog(wonGame);
             }
@@ -225,7 +228,8 @@ public class WhacAMoleGameManager : GamePageManager
         {
             // Ticks drop by one each frame, so a real frame rate other than 60 changes how long a
             // round lasts.
-            if (m_currentTick == 0)
+            // A time that isn't a whole number of frames ends below zero rather than on it.
+            if (m_currentTick <= 0)
             {
                 uiController.timeText.text = "0";
                 StopGame();

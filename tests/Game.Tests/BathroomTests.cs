@@ -139,6 +139,7 @@ public class BathroomTests
         EngineHost.Step(0.5f);
         Assert.Equal("2.png", view.carpetRenderer.sprite.texture.name);
         Assert.True(view.carpetDirtyRenderer == null);
+        Assert.True(BasePageManager.cacheSprite["Housework4/Carpet/0.png"]);
         EngineHost.Click(ui.buttonFinish);
         EngineHost.Step(4f);
         Assert.Equal("MapPage", EngineHost.ActiveScene);

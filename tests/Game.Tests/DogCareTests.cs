@@ -122,4 +122,16 @@ public class DogCareTests
         Assert.Contains(lines, l => l == "Pretty" || l == "MyFavorite" || l == "Cute");
         Scene.NoErrors();
     }
+
+    // Soaping by hand: the hand follows the pointer at its own depth, in front of the camera.
+    [Fact]
+    public void TheHandFollowsThePointerAtItsOwnDepth()
+    {
+        MiniGamePlay.Arrive("CleanAndFeedDog", Build, () => page != null);
+        var hand = page.viewController.shampooTool.hand = Scene.Make("Hand").transform;
+        EngineHost.PointerDown(EngineHost.ScreenOf(new Vector3(-2.5f, 1, 0)));
+        EngineHost.PointerMove(EngineHost.ScreenOf(new Vector3(0.5f, 1, 0)), 5);
+        Assert.True(Vector3.Distance(new Vector3(0.5f, 1, 0), hand.position) < 0.01f, hand.position.ToString());
+        EngineHost.PointerUp();
+    }
 }

@@ -153,6 +153,7 @@ public class SandwichTests
         var sandwich = view.sandwichContainer;
         Assert.True(Scene.RunUntil(() => sandwich.GetComponent<SpriteDrag>().enabled));
         Assert.Equal(Layers, Stacked());
+        Assert.All(new[] { "HamPiece", "Cai" }, n => Assert.Equal(0.85f, Layer(n).localScale.x, 3));
         Assert.Same(view.sauceSprite[1], bread.Find("Sauce").GetComponent<SpriteRenderer>().sprite);
         Drag(sandwich, view.alex);
         Assert.True(Scene.RunUntil(() => view.alex.GetComponent<Animator>().currentStateName == "alex_eating_003", 2f));

@@ -110,4 +110,20 @@ public class WhacAMoleTests
         Assert.Null(ConfirmPopUpController.instance);
         MiniGamePlay.ArrivesAt("CleanAndFeedDog", 2f);
     }
+
+    // Sent on to another scene the round still starts; a time that isn't a whole number of frames still runs
+    // out; a lower score is no win.
+    [Fact]
+    public void AnyNextSceneStartsTheRoundAndAFractionalTimeEndsItWithoutAWin()
+    {
+        WhacAMoleGameManager.nextScene = "MapPage";
+        MiniGamePlay.Arrive("WhacAmole", () => Build(0.505f, 1), () => game != null);
+        Assert.True(Scene.RunUntil(() => GameTipAlertPopController.instance != null));
+        EngineHost.Step(0.5f);
+        EngineHost.Click(GameTipAlertPopController.instance.GetComponentInChildren<Button>());
+        CountDown();
+        Assert.True(Scene.RunUntil(() => !game.isRunningGame, 2f));
+        Assert.Equal("0", game.uiController.timeText.text);
+        Assert.DoesNotContain("sound: mini_game_win", EngineHost.Reports);
+    }
 }
