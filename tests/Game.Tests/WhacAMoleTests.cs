@@ -49,11 +49,17 @@ public class WhacAMoleTests
         MiniGamePlay.Line(dialog.alex, "alex_Housework_3_Now");
         MiniGamePlay.Line(dialog.kylie, "kylie_Housework3_Ikindawanna");
         MiniGamePlay.Line(dialog.alex, "alex_Housework_3_I_dont");
+        TipThenCountDown();
+        return dialog;
+    }
+
+    // The tip's OK, then the countdown.
+    void TipThenCountDown()
+    {
         Assert.True(Scene.RunUntil(() => GameTipAlertPopController.instance != null));
         EngineHost.Step(0.5f);
         EngineHost.Click(GameTipAlertPopController.instance.GetComponentInChildren<Button>());
         CountDown();
-        return dialog;
     }
 
     // The countdown's clip ends (about 3 s) and the round runs.
@@ -118,10 +124,7 @@ public class WhacAMoleTests
     {
         WhacAMoleGameManager.nextScene = "MapPage";
         MiniGamePlay.Arrive("WhacAmole", () => Build(0.505f, 1), () => game != null);
-        Assert.True(Scene.RunUntil(() => GameTipAlertPopController.instance != null));
-        EngineHost.Step(0.5f);
-        EngineHost.Click(GameTipAlertPopController.instance.GetComponentInChildren<Button>());
-        CountDown();
+        TipThenCountDown();
         Assert.True(Scene.RunUntil(() => !game.isRunningGame, 2f));
         Assert.Equal("0", game.uiController.timeText.text);
         Assert.DoesNotContain("sound: mini_game_win", EngineHost.Reports);
