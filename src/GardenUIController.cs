@@ -94,7 +94,7 @@ public class GardenUIController : MonoBehaviour {
 	}
 
 	public void ShowCountDown(){
-		m_countDown = Instantiate(Resources.Load<Transform>("CountDown")) as Transform;
+		m_countDown = Instantiate(Resources.Load<Transform>("CountDown"));
 		m_countDown.SetParent(this.transform);
 		m_countDown.localScale = Vector3.one;
 		m_countDown.localPosition = Vector3.zero;
@@ -124,13 +124,13 @@ public class GardenUIController : MonoBehaviour {
 			if(m_countDown) {
 				Destroy(m_countDown.gameObject);
 				m_countDown = null;
-				m_pausePop = Instantiate(Resources.Load<Transform>("PausePopUp")) as Transform;
+				m_pausePop = Instantiate(Resources.Load<Transform>("PausePopUp"));
 				m_pausePop.SetParent(this.transform);
 				m_pausePop.localScale = Vector3.one;
 				m_pausePop.localPosition = Vector3.zero;
 				m_pausePop.GetComponentInChildren<Button>().onClick.AddListener(OnClickResume);
 			}else if(GardenManager.instance.pyrethroidController.gameIsRunning){
-				m_pausePop = Instantiate(Resources.Load<Transform>("PausePopUp")) as Transform;
+				m_pausePop = Instantiate(Resources.Load<Transform>("PausePopUp"));
 				m_pausePop.SetParent(this.transform);
 				m_pausePop.localScale = Vector3.one;
 				m_pausePop.localPosition = Vector3.zero;

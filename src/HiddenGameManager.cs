@@ -41,9 +41,7 @@ public class HiddenGameManager : GamePageManager
         {
             return "0";
         }
-        // minute is computed but never shown; the label holds only whole seconds within the
-        // minute, so 75 s shows "15".
-        int minute = Mathf.FloorToInt(time % 3600 / 60);
+        // The label holds only whole seconds within the minute, so 75 s shows "15".
         int second = Mathf.FloorToInt((time % 3600) % 60);
         return second + "";
     }

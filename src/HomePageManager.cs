@@ -15,7 +15,6 @@ public class HomePageManager : GamePageManager
 	public static bool firstIn = true;
 
 	private bool m_isShowAds;
-	private static Action<bool> fb;
 
 	protected override void Init()
 	{

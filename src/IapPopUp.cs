@@ -140,7 +140,7 @@ public class IapPopUp : MonoBehaviour
 								PluginManager.Instance.OnAdsRemoveHandler += OnAdsRemovedHandler;
 							}
 							PluginManager.Instance.OnAdsFailedHandler += OnAdsFailedHandler;
-							PluginManager.Instance.adsPlugin.ShowAd ((int)m_adType);
+							PluginManager.Instance.adsPlugin.ShowAd (m_adType);
 						};
 
 						// Once the loading overlay goes away, the dialog unlocks after a watched
@@ -154,8 +154,8 @@ public class IapPopUp : MonoBehaviour
 						};
 					} else {
 						// Asks for both ad types so a later attempt may find one ready.
-						PluginManager.Instance.adsPlugin.PreloadAd ((int)AdType.RewardVideo);
-						PluginManager.Instance.adsPlugin.PreloadAd ((int)AdType.Video);
+						PluginManager.Instance.adsPlugin.PreloadAd (AdType.RewardVideo);
+						PluginManager.Instance.adsPlugin.PreloadAd (AdType.Video);
 						PluginManager.Instance.nativeUI.ShowAlert (string.Empty, "The video is not ready, try again later.", "OK");
 					}
 				} else {

@@ -17,7 +17,7 @@ public class LaunchManager : MonoBehaviour {
         AudioListener.volume = PlayerPrefs.GetInt("audio", 1);
 		
 		yield return new WaitForSeconds(4.4f);
-		Loading loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+		Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
 		loading.nextScene = "HomePage";
 	}
 }

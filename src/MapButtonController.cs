@@ -19,7 +19,7 @@ public class MapButtonController : MonoBehaviour
             {
                 // Only reached after the player confirms. Cancelling leaves the page as it is.
                 this.enabled = false;
-                Loading loading = (Instantiate(Resources.Load<Loading>("Loading")) as Loading);
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
                 loading.nextScene = "MapPage";
             }
         });

@@ -11,7 +11,6 @@ public class MapPageManager : GamePageManager
 	{
 		ShowBannerAds();
 		viewController.ShowMenus();
-        int gameFinished = PlayerPrefs.GetInt("MapInited", 0);
         viewController.UnlockMapEffect();
         
         if (sharedData.ContainsKey("LevelComplete") && !PlayerPrefs.HasKey("ShowRateUs")) {

@@ -30,7 +30,7 @@ public class PhotoPopUp : MonoBehaviour
         canvas.SendMessage("OnCameraStart", SendMessageOptions.DontRequireReceiver);
         
 
-        GameObject logo = Instantiate(logoPrefab) as GameObject;
+        GameObject logo = Instantiate(logoPrefab);
         // ReadPixels needs the frame fully rendered, so wait for end of frame. The logo is in that
         // frame, so it appears in the photo.
         yield return new WaitForEndOfFrame();

@@ -138,7 +138,7 @@ public class PillowBattleViewController : MonoBehaviour {
 		playerPillow.DOLocalRotate(new Vector3(0,0,Random.Range(-90f,90f)),0.25f);
 		playerPillow.DOScale(0.5f,0.25f).SetEase(Ease.InExpo).OnComplete(()=>{
 			
-			ParticleSystem killPariticle = (ParticleSystem)Instantiate(samllFeatherParticle);
+			ParticleSystem killPariticle = Instantiate(samllFeatherParticle);
 			killPariticle.transform.parent = transform;
 			killPariticle.transform.position = samllFeatherParticle.transform.position;
 			killPariticle.Play ();

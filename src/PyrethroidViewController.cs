@@ -263,7 +263,7 @@ public class PyrethroidViewController : MonoBehaviour {
 				if(flag){
 					RestartGame();
 				}else{
-					Loading loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+					Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
 					loading.nextScene = "MapPage";
 				}
 			});

@@ -39,7 +39,7 @@ public class SimpleStoryModel {
                 string value = rowList[j];
                 // An empty cell leaves the field at its default: null for strings, 0 for floats.
                 if (string.IsNullOrEmpty(value)) continue;
-                string head = headList[j].ToString();
+                string head = headList[j];
                 switch (head) {
                     case "target":
                         currentSingle.target = value;

@@ -230,8 +230,7 @@ public class SimpleStoryViewController : MonoBehaviour {
             img.rectTransform.localScale = Vector3.one;
             img.rectTransform.localPosition = Vector3.zero;
             // Starts fully transparent and fades to half-opaque black.
-            Color c = new Color(0, 0, 0, 0);
-            img.color = c;
+            img.color = new Color(0, 0, 0, 0);
             yield return img.DOFade(0.5f, vo.during).WaitForCompletion();
         }
         yield return new WaitForSeconds(vo.wait);

@@ -159,7 +159,7 @@ public class TopRightButtonController : MonoBehaviour {
 			case "ButtonRateus":
 			{
 				AudioManager.Instance.PlaySoundEffect("UI/button_common");
-				RateUsPopUp popup = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp")) as RateUsPopUp;
+				RateUsPopUp popup = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 				popup.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 				popup.transform.localScale = Vector3.one;
 				popup.transform.localPosition = Vector3.zero;
@@ -169,7 +169,7 @@ public class TopRightButtonController : MonoBehaviour {
                 {
                     AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-                    Loading load = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+                    Loading load = Instantiate(Resources.Load<Loading>("Loading"));
                     load.adType = AdType.Dialog;
                     load.nextScene = "HomePage";
                 }
@@ -205,7 +205,7 @@ public class TopRightButtonController : MonoBehaviour {
             if (flag)
             {
                 UnlockManager.instance.ResetMapLevel();
-                Loading load = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+                Loading load = Instantiate(Resources.Load<Loading>("Loading"));
                 load.nextScene = "HomePage";
                 load.adType = AdType.Dialog;
             }

@@ -91,7 +91,7 @@ public class WaterThePlantsViewController : MonoBehaviour {
 
 					GamePageManager.gamePageInstance.PlayToolRandomSound();
 
-					ParticleSystem particle = Instantiate(flyUpParticlePrefab) as ParticleSystem;
+					ParticleSystem particle = Instantiate(flyUpParticlePrefab);
 					particle.transform.parent = flower.transform;
 					particle.transform.localScale = Vector3.one;
 					particle.transform.localPosition = new Vector3(0, 1, -0.1f);

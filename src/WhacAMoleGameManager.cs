@@ -32,7 +32,7 @@ public class WhacAMoleGameManager : GamePageManager
 	}
     public bool isRunningGame { get { return m_isRunningGame; } }
     /// <summary>
-    /// Shows only whole seconds; the minutes value is computed but not shown, so 75 seconds is
+    /// Shows only whole seconds; the minutes are dropped, so 75 seconds is
     /// displayed as "15".
     /// </summary>
     private string FormatTime2(float time)
@@ -41,7 +41,6 @@ public class WhacAMoleGameManager : GamePageManager
         {
             return "0";
         }
-        int mm = Mathf.FloorToInt((time % 3600) / 60);
         int ss = Mathf.FloorToInt((time % 3600) % 60);
         return "" + ss;
     }
