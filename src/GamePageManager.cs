@@ -41,7 +41,7 @@ public abstract class GamePageManager : BasePageManager
     {
         base.PreLoadComplete();
 
-        Messenger.AddListener("event_unlock_all", OnUnlockAds);
+        Messenger.AddListener(GlobalManager.EVENT_UNLOCK_ALL, OnUnlockAds);
         Init();
 
         // OnLoadingRemoved runs only after the loading screen is removed, or at once when there is
@@ -107,10 +107,10 @@ public abstract class GamePageManager : BasePageManager
             PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
             PluginManager.Instance.OnAdsShowHandler += OnAdsShowHandler;
 
-            if (PluginManager.Instance.CheckAdIsLoaded(AdType.AdType_Banner))
+            if (PluginManager.Instance.CheckAdIsLoaded(AdType.Banner))
             {
-                PluginManager.Instance.SetAdHidden(AdType.AdType_Banner, false);
-                PluginManager.Instance.adsPlugin.ShowAd(0);
+                PluginManager.Instance.SetAdHidden(AdType.Banner, false);
+                PluginManager.Instance.adsPlugin.ShowAd(AdType.Banner);
                 PluginManager.Instance.adsPlugin.SetPosition(0, 161);
             }
         }
@@ -118,7 +118,7 @@ public abstract class GamePageManager : BasePageManager
 
     void OnAdsShowHandler (AdType adType)
     {
-        if (adType == AdType.AdType_Banner)
+        if (adType == AdType.Banner)
         {
             // One-shot subscription: the offset is applied on the first banner show only, until
             // ShowBannerAds subscribes again.
@@ -163,7 +163,7 @@ public abstract class GamePageManager : BasePageManager
                 }
                 else
                 {
-                    if (resumeAdType == AdType.AdType_None)
+                    if (resumeAdType == AdType.Empty)
                     {
                         ResumeAnimAudio();
                     }
@@ -271,7 +271,7 @@ public abstract class GamePageManager : BasePageManager
 
     protected override void OnDestroy()
     {
-        Messenger.RemoveListener("event_unlock_all", OnUnlockAds);
+        Messenger.RemoveListener(GlobalManager.EVENT_UNLOCK_ALL, OnUnlockAds);
         if (PluginManager.IsInited())
         {
             PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;

@@ -50,7 +50,7 @@ public class HiddenGameManager : GamePageManager
         gameController.Init();
         // The countdown is measured in frames at an assumed 60 per second: time = 30 gives 1800
         // ticks.
-        m_totalTick = time * 60f;
+        m_totalTick = time * GlobalManager.FPS;
         uiController.timeText.text = FormatTime2(time);
 		uiController.alexText.text = oppponentScore+"";
         // Only the LaundryScene flow gets a story dialog; without a nextScene the round starts
@@ -214,7 +214,7 @@ public class HiddenGameManager : GamePageManager
                 StopGame();
 		        return;
 		    }
-		    uiController.timeText.text = FormatTime2(m_currentTick / 60f);
+		    uiController.timeText.text = FormatTime2(m_currentTick / GlobalManager.FPS);
 		    // One tick per frame, so real time depends on frame rate, not on Time.deltaTime.
 		    m_currentTick --;
 		}

@@ -377,7 +377,7 @@ public class IapPopUp : MonoBehaviour
 			UnlockManager.instance.SaveAllUnlock ();
 			PluginManager.Instance.RemoveAllAds ();
 
-			Messenger.DispatchEvent ("event_unlock_all");
+			Messenger.DispatchEvent (GlobalManager.EVENT_UNLOCK_ALL);
 		}
 		Close ();
 	}

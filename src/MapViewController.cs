@@ -136,7 +136,7 @@ public class MapViewController : MonoBehaviour {
 	    AudioManager.Instance.PlaySoundEffect("UI/button_common", 1f, 0f);
 	    Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
     	loading.delay = 1.7f;
-    	loading.adType = AdType.INTESTIAL;
+    	loading.adType = AdType.Interstitial;
     	loading.nextScene = levelName;
     	
     	

@@ -52,7 +52,7 @@ public class PillowBattleManager : GamePageManager {
 
 		// Countdown is frame-based, not time-based: time is in seconds and each Update removes one
 		// tick, so time = 30 gives 1800 ticks, which is 30 seconds only at 60 frames per second.
-		m_totalTick = time * 60;
+		m_totalTick = time * GlobalManager.FPS;
 
 		uiController.timeText.text = FormatTime2(time);
 
@@ -230,7 +230,7 @@ public class PillowBattleManager : GamePageManager {
 			}else {
 				// Ticks are turned back into seconds for display; 1800 ticks shows "30", 59 ticks
 				// shows "0".
-				uiController.timeText.text = FormatTime2(m_currentTick/60);
+				uiController.timeText.text = FormatTime2(m_currentTick/GlobalManager.FPS);
 				m_currentTick--;
 			}
 		}

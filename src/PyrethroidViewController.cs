@@ -51,9 +51,9 @@ public class PyrethroidViewController : MonoBehaviour {
     }
 
 	void Start () {
-		// The timer runs in frames at an assumed 60 per frame-second, so 60 seconds gives 3600
+		// The timer counts frames at an assumed 60 frames per second, so 60 seconds gives 3600
 		// ticks.
-		m_totalTick = time*60;
+		m_totalTick = time*GlobalManager.FPS;
 
 		GardenManager.instance.uiController.timeText.text = time+string.Empty;
 		GardenManager.instance.uiController.alexText.text = maxHitPests+string.Empty;
@@ -71,7 +71,7 @@ public class PyrethroidViewController : MonoBehaviour {
 				}
 				print("时间到");
 			}else{
-				GardenManager.instance.uiController.timeText.text = FormatTime2(m_currentTick/60);
+				GardenManager.instance.uiController.timeText.text = FormatTime2(m_currentTick/GlobalManager.FPS);
 				// Counts one tick per frame, so real duration depends on frame rate.
 				m_currentTick--;
 			}

@@ -46,7 +46,7 @@ public class WhacAMoleGameManager : GamePageManager
     }
     protected override void Init()
     {
-        m_totalTick = time * 60;
+        m_totalTick = time * GlobalManager.FPS;
         uiController.timeText.text = FormatTime2(time);
         uiController.alexText.text = "" + oppponentScore;
         // A result dialog exists only when nextScene names a known scene. Without one the game
@@ -235,7 +235,7 @@ public class WhacAMoleGameManager : GamePageManager
             }
             else
             {
-                uiController.timeText.text = FormatTime2(m_currentTick / 60);
+                uiController.timeText.text = FormatTime2(m_currentTick / GlobalManager.FPS);
                 m_currentTick--;
             }
         }

@@ -70,11 +70,6 @@ public class AdsPlugin
         Record("preload all");
     }
 
-    public void PreloadAd(int adType)
-    {
-        PreloadAd((AdType)adType);
-    }
-
     public void PreloadAd(AdType adType)
     {
         Record("preload " + NameOf(adType));
@@ -83,11 +78,6 @@ public class AdsPlugin
     public void SetPosition(int x, int y)
     {
         Record("position " + x + "," + y);
-    }
-
-    public void ShowAd(int adType)
-    {
-        ShowAd((AdType)adType);
     }
 
     /// <summary>
