@@ -63,12 +63,12 @@ public class BreakGameViewController : MonoBehaviour {
     //显示刀
     void ShowKnife(SplitMaterialController controller, float offsetX = 0)
     {
-        bool showEffect = true;
+        bool knifeShown = true;
         // A fresh knife jumps in from below. An existing knife just slides to the next cut line,
         // with no sound.
         if (m_currentKnife == null)
         {
-            showEffect = false;
+            knifeShown = false;
             m_currentKnife = Instantiate(knifeToolPrefab);
             m_currentKnife.transform.parent = transform;
             m_currentKnife.transform.localPosition = new Vector3(0, -5, 0);
@@ -79,7 +79,7 @@ public class BreakGameViewController : MonoBehaviour {
         m_currentKnife.minY = controller.knifeMinY;
         m_currentKnife.maxY = controller.knifeMaxY;
 
-        if (showEffect)
+        if (knifeShown)
             m_currentKnife.transform.DOLocalMove(controller.knifeMaxY.position + new Vector3(offsetX, 0, 0), 0.5f).OnComplete(() => {
 				m_currentKnife.GetComponent<Collider2D>().enabled = true;
                 m_currentKnife.tip.SetActive(true);
@@ -135,7 +135,7 @@ public class BreakGameViewController : MonoBehaviour {
                 controller.steps[4].SetActive(true);
                 controller.steps[4].transform.parent = transform;
                 RemoveKnife();
-                ShowMiaoBaoJi(controller.steps[3].transform);
+                ShowMianBaoJi(controller.steps[3].transform);
             }
             else
             {
@@ -160,7 +160,7 @@ public class BreakGameViewController : MonoBehaviour {
     }
 
     //放面包机
-    void ShowMiaoBaoJi(Transform piece)
+    void ShowMianBaoJi(Transform piece)
     {
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_open", 1, 0.3f);
         mianBaojiTool.transform.DOLocalMoveX(3.9f, 0.6f).SetDelay(0.3f).SetEase(Ease.OutCubic).OnComplete(()=> {
@@ -310,11 +310,11 @@ public class BreakGameViewController : MonoBehaviour {
     //显示可放零件的提示
     void ShowPanPieceTip(string pieceName)
     {
-        Transform breakPiece = panzi.transform.FindChild(pieceName);
-        breakPiece.gameObject.SetActive(true);
-        breakPiece.FindChild("Tip").gameObject.SetActive(true);
-        breakPiece.GetComponent<Collider2D>().enabled = true;
-        breakPiece.DOScale(Vector3.one * 1.1f, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
+        Transform piece = panzi.transform.FindChild(pieceName);
+        piece.gameObject.SetActive(true);
+        piece.FindChild("Tip").gameObject.SetActive(true);
+        piece.GetComponent<Collider2D>().enabled = true;
+        piece.DOScale(Vector3.one * 1.1f, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
     }
 
     //放东西到菜板上
@@ -430,11 +430,11 @@ public class BreakGameViewController : MonoBehaviour {
 
     public void AddSauceOnBreak(Transform sauce)
     {
-        SpriteCollisionTriggerTool knife = sauce.GetComponent<SpriteCollisionTriggerTool>();
-        knife.draggingTips.gameObject.SetActive(false);
+        SpriteCollisionTriggerTool sauceTool = sauce.GetComponent<SpriteCollisionTriggerTool>();
+        sauceTool.draggingTips.gameObject.SetActive(false);
         // cols[0] is taken to be the collider the sauce was dropped on, the base bread. Its
         // "Sauce" child shows the spread.
-        Collider2D breakCol = knife.cols[0];
+        Collider2D breakCol = sauceTool.cols[0];
 
         // The chosen sauce decides which eating animation plays at the end. Sauce3 maps to
         // animation 001 and Sauce1 to 002.

@@ -142,8 +142,8 @@ public class CleanAndFeedDogUIController : MonoBehaviour {
 	public void UnlockIcons () {
 		// Passing true includes inactive icons, so locked collars are unlocked even while their
 		// bar is parked.
-		foreach (var i in collarIconBar.GetComponentsInChildren<ToolIconButton>(true)) {
-			i.Unlock ();
+		foreach (var icon in collarIconBar.GetComponentsInChildren<ToolIconButton>(true)) {
+			icon.Unlock ();
 		}
 	}
 }

@@ -44,11 +44,11 @@ public class DialogViewController : MonoBehaviour {
         dialogText.color = fontColor;
         // Hex of r, g and b only, two digits each: (255,128,0) gives "FF8000". Alpha is added
         // separately below.
-        string color32 = fontColor.r.ToString("X2") + fontColor.g.ToString("X2") + fontColor.b.ToString("X2");
+        string colorHex = fontColor.r.ToString("X2") + fontColor.g.ToString("X2") + fontColor.b.ToString("X2");
         // Alpha 00 hides the letters but keeps them in the layout, so the text and bubble already
         // have their final size while typing.
-        m_colorHide = '#' + color32 + "00";
-        m_colorShow = '#' + color32 + "FF";
+        m_colorHide = '#' + colorHex + "00";
+        m_colorShow = '#' + colorHex + "FF";
     }
 
     void LateUpdate() {
@@ -85,19 +85,19 @@ public class DialogViewController : MonoBehaviour {
     /// 打印文字
     /// </summary>
     protected virtual void Print() {
-        string strA = string.Empty;
-        string strB = string.Empty;
+        string shownText = string.Empty;
+        string hiddenText = string.Empty;
 
         for (int i = 0; i < m_info.Length; i++) {
             if (i < m_index) {
-                strA += m_info[i];
+                shownText += m_info[i];
             }
             else {
-                strB += m_info[i];
+                hiddenText += m_info[i];
             }
         }
         // The first m_index characters are opaque and the rest stay transparent.
-        dialogText.text = "<color='" + m_colorShow + "'>" + strA + "</color><color='" + m_colorHide + "'>" + strB + "</color>";
+        dialogText.text = "<color='" + m_colorShow + "'>" + shownText + "</color><color='" + m_colorHide + "'>" + hiddenText + "</color>";
         m_index++;
         // The last tick swaps in the plain text instead of a coloured version.
         if (m_index == m_info.Length) {

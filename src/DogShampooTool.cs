@@ -237,17 +237,17 @@ public class DogShampooTool : MonoBehaviour {
 
 		// Each zone's share is capped at 1 and the mean is lowered by 0.03, so the bar stays short
 		// of full until Over runs.
-		float val = foamsDictionary1.Count / (float)m_comCount1;
-		if (val > 1) {
-			val = 1;
+		float progress1 = foamsDictionary1.Count / (float)m_comCount1;
+		if (progress1 > 1) {
+			progress1 = 1;
 		}
-		float val2 = foamsDictionary2.Count / (float)m_comCount2;
-		if (val2 > 1) {
-			val2 = 1;
+		float progress2 = foamsDictionary2.Count / (float)m_comCount2;
+		if (progress2 > 1) {
+			progress2 = 1;
 		}
 
 		if (onProgress != null) {
-			onProgress.Invoke ((val + val2) * 0.5f - 0.03f );
+			onProgress.Invoke ((progress1 + progress2) * 0.5f - 0.03f );
 		}
 
 	}
@@ -294,7 +294,7 @@ public class DogShampooTool : MonoBehaviour {
 
 				if (Vector2.Distance (p, point) < radius) {
 					
-					RemoveFoarmAnim (foamsDictionary1 [key]);
+					RemoveFoamAnim (foamsDictionary1 [key]);
 
 					foamsDictionary1.Remove (key);
 
@@ -311,7 +311,7 @@ public class DogShampooTool : MonoBehaviour {
 
 				if (Vector2.Distance (p, point) < radius) {
 					
-					RemoveFoarmAnim (foamsDictionary2 [key]);
+					RemoveFoamAnim (foamsDictionary2 [key]);
 
 					foamsDictionary2.Remove (key);
 
@@ -326,7 +326,7 @@ public class DogShampooTool : MonoBehaviour {
 
 	}
 
-	void RemoveFoarmAnim (Transform foam) {
+	void RemoveFoamAnim (Transform foam) {
 		if (!string.IsNullOrEmpty (removeFoamSoundPath)) {
 			AudioManager.Instance.PlaySoundEffect (removeFoamSoundPath);
 		}

@@ -5,9 +5,9 @@ public abstract class GamePageManager : BasePageManager
 {
     protected string[] sounds = new string[] { "Goodjob", "Cool", "Great", "Perfect" };
     private int m_soundIndex = -1;
-    protected string[] sounds2 = new string[] { "Pretty", "MyFavorite", "Cool", "Great", "Perfect", "Cute" };
-    private int m_sound2Index = -1;
-    private int m_sound2Count = -1;
+    protected string[] dressSounds = new string[] { "Pretty", "MyFavorite", "Cool", "Great", "Perfect", "Cute" };
+    private int m_dressSoundIndex = -1;
+    private int m_dressSoundCount = -1;
     public Animator[] appPauseStopAnimators;
     public AnimationAudios[] appPauseStopAudio;
     public RectTransform topUI;
@@ -243,28 +243,28 @@ public abstract class GamePageManager : BasePageManager
     {
         // The count starts at -1, so a voice line plays on the first call and then on every third
         // call.
-        m_sound2Count++;
+        m_dressSoundCount++;
 
-        if (m_sound2Count == 3)
+        if (m_dressSoundCount == 3)
         {
-            m_sound2Count = 0;
+            m_dressSoundCount = 0;
         }
 
-        if (m_sound2Count == 0)
+        if (m_dressSoundCount == 0)
         {
             int index = -1;
             while (true)
             {
-                index = UnityEngine.Random.Range(0, sounds2.Length);
-                if (m_sound2Index != index)
+                index = UnityEngine.Random.Range(0, dressSounds.Length);
+                if (m_dressSoundIndex != index)
                 {
-                    m_sound2Index = index;
+                    m_dressSoundIndex = index;
 
                     break;
                 }
             }
 
-            AudioClip clip = Resources.Load<AudioClip>("InGame/" + sounds2[m_sound2Index]);
+            AudioClip clip = Resources.Load<AudioClip>("InGame/" + dressSounds[m_dressSoundIndex]);
             m_soundAudio.PlayOneShot(clip, 1f);
         }
     }

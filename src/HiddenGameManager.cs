@@ -36,7 +36,7 @@ public class HiddenGameManager : GamePageManager
         }
     }
     
-    private string FormatTime2(float time) {
+    private string FormatTime(float time) {
         if (time <= 0)
         {
             return "0";
@@ -51,7 +51,7 @@ public class HiddenGameManager : GamePageManager
         // The countdown is measured in frames at an assumed 60 per second: time = 30 gives 1800
         // ticks.
         m_totalTick = time * GlobalManager.FPS;
-        uiController.timeText.text = FormatTime2(time);
+        uiController.timeText.text = FormatTime(time);
 		uiController.alexText.text = oppponentScore+"";
         // Only the LaundryScene flow gets a story dialog; without a nextScene the round starts
         // directly with no dialog.
@@ -196,7 +196,7 @@ public class HiddenGameManager : GamePageManager
             uiController.Reset();
             gameController.ResetGame();
             gameController.hero.gameObject.SetActive(true);
-		    uiController.timeText.text = FormatTime2(time);
+		    uiController.timeText.text = FormatTime(time);
 		    uiController.kylieText.text = "0";
             mask.DOFade(0f, 0.5f).OnComplete(() => {
                 mask.gameObject.SetActive(false);
@@ -214,7 +214,7 @@ public class HiddenGameManager : GamePageManager
                 StopGame();
 		        return;
 		    }
-		    uiController.timeText.text = FormatTime2(m_currentTick / GlobalManager.FPS);
+		    uiController.timeText.text = FormatTime(m_currentTick / GlobalManager.FPS);
 		    // One tick per frame, so real time depends on frame rate, not on Time.deltaTime.
 		    m_currentTick --;
 		}

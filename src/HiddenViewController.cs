@@ -15,7 +15,7 @@ public class HiddenViewController : MonoBehaviour
     private bool m_canClick;
     private Vector3 m_heroPos;
     private Vector3 m_heroScale;
-    private int m_findCount;
+    private int m_missCount;
 
     /// <summary>
     /// The hero's scene position and scale are saved; zero scale hides him until he is found.
@@ -34,7 +34,7 @@ public class HiddenViewController : MonoBehaviour
     }
     
     public void StartGame() {
-	    m_findCount = 0;
+	    m_missCount = 0;
         m_canClick = false;
 		UpdateHero();
         if(posTip){
@@ -57,7 +57,7 @@ public class HiddenViewController : MonoBehaviour
 	}
 	
 	public void ResetGame() {
-        m_findCount = 0;
+        m_missCount = 0;
         m_canClick = false;
         CancelInvoke();
         hero.DOKill(false);
@@ -83,16 +83,16 @@ public class HiddenViewController : MonoBehaviour
 		// Tapping the hero's current spot scores a hit; three wrong taps in a row make him pop out
 		// smirking with no point.
 		if(hero.parent == evt.pressObject.transform) {
-		    m_findCount = 0;
+		    m_missCount = 0;
 		    hero.localScale = m_heroScale;
 		    ShowHero(true);
 		}
 		else {
-	        m_findCount ++;
+	        m_missCount ++;
 	        // The miss counter resets on each reveal and on a hit, so only consecutive misses
 	        // count.
-	        if(m_findCount == 3) {
-	        	m_findCount = 0;
+	        if(m_missCount == 3) {
+	        	m_missCount = 0;
 				hero.localScale = m_heroScale;
 	            ShowHero(false);
 	        }

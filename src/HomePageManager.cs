@@ -44,11 +44,11 @@ public class HomePageManager : GamePageManager
 		}
 	}
 
-	void OnAdsLoadedHandler(AdType obj)
+	void OnAdsLoadedHandler(AdType adType)
     {
         // Skips showing while a loading screen, purchase or more-games view is up; the handler
         // then stays attached and can fire on a later load.
-        if (obj == AdType.Interstitial && Loading.current == null && !PluginManager.Instance.isIap && !PluginManager.Instance.isMoreGameShow)
+        if (adType == AdType.Interstitial && Loading.current == null && !PluginManager.Instance.isIap && !PluginManager.Instance.isMoreGameShow)
         {
 			PluginManager.Instance.OnAdsLoadedHandler -= OnAdsLoadedHandler;
 			PluginManager.Instance.adsPlugin.ShowAd(AdType.Interstitial);

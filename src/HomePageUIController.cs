@@ -53,10 +53,10 @@ public class HomePageUIController : MonoBehaviour
 
     public void OnClickShop()
     {
-        Transform prefab = Instantiate(Resources.Load<Transform>("IapPopUp"));
-        prefab.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        prefab.localScale = Vector3.one;
-        prefab.localPosition = Vector3.zero;
+        Transform iapPopUp = Instantiate(Resources.Load<Transform>("IapPopUp"));
+        iapPopUp.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        iapPopUp.localScale = Vector3.one;
+        iapPopUp.localPosition = Vector3.zero;
     }
 
     void OnAudioChange(bool flag)

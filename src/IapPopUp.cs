@@ -192,7 +192,7 @@ public class IapPopUp : MonoBehaviour
 	/// <summary>
 	/// A plain video counts as watched when it is dismissed.
 	/// </summary>
-	private void OnAdsRemovedHandler(AdType asType)
+	private void OnAdsRemovedHandler(AdType adType)
 	{
 		if (m_adLoading) {
 			m_adLoading.Remove();

@@ -44,7 +44,7 @@ public class KitchenCleanDishController : MonoBehaviour {
 
 	Vector3 m_shelfPos;
 	Vector3 m_mianToolPos;
-	Vector3 m_moaoJingToolPos;
+	Vector3 m_maoJingToolPos;
 
 	/// <summary>
 	/// Caches the tools' and shelf's resting positions and parks them off-screen, so StartGame can
@@ -58,7 +58,7 @@ public class KitchenCleanDishController : MonoBehaviour {
 		mianTool.GetComponent<Collider2D>().enabled = false;
 		mianTool.transform.localPosition = new Vector3(-7f, -4.7f, 0);
 
-		m_moaoJingToolPos = maoJingTool.transform.localPosition;
+		m_maoJingToolPos = maoJingTool.transform.localPosition;
 		maoJingTool.GetComponent<Collider2D>().enabled = false;
 		maoJingTool.transform.localPosition = new Vector3(-7f, -4.7f, 0);
 	}
@@ -77,7 +77,7 @@ public class KitchenCleanDishController : MonoBehaviour {
 		mianTool.transform.DOLocalJump(m_mianToolPos, 1.25f, 1, 0.5f).SetDelay(0.6f).SetEase(Ease.OutCubic);
 
 		AudioManager.Instance.PlaySoundEffect("UI/pop_up_open", 1, 1f);
-		maoJingTool.transform.DOLocalJump(m_moaoJingToolPos, 1.25f, 1, 0.5f).SetDelay(1f).SetEase(Ease.OutCubic).OnComplete(() => {
+		maoJingTool.transform.DOLocalJump(m_maoJingToolPos, 1.25f, 1, 0.5f).SetDelay(1f).SetEase(Ease.OutCubic).OnComplete(() => {
 			// Input stays off until the last tool lands, so no dish can be picked mid-intro.
 			m_inputManager.enabled = true;
 			KitchenManager.instance.uiController.ShowProgressBarUI();

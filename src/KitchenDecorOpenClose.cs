@@ -16,7 +16,7 @@ public class KitchenDecorOpenClose : MonoBehaviour {
 
 	bool m_isClose = true;
 
-	float m_touchTimeDelta;
+	float m_touchDownTime;
 
 	void Start() {
 		m_col = GetComponent<Collider2D>();
@@ -31,13 +31,13 @@ public class KitchenDecorOpenClose : MonoBehaviour {
 				// not react.
 				if (cols != null && cols.Length > 0 && cols[0] == m_col) {
 					m_isDown = true;
-					m_touchTimeDelta = Time.realtimeSinceStartup;
+					m_touchDownTime = Time.realtimeSinceStartup;
 				}
 			}
 		}
 
 		// Release must also land on this collider; a long press or drag off it is ignored.
-		if (m_isDown && Input.GetMouseButtonUp(0) && (Time.realtimeSinceStartup - m_touchTimeDelta < 0.5f)) {
+		if (m_isDown && Input.GetMouseButtonUp(0) && (Time.realtimeSinceStartup - m_touchDownTime < 0.5f)) {
 			Collider2D[] cols = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 			if (cols != null && cols.Length > 0 && cols[0] == m_col) {
 				AudioManager.Instance.PlaySoundEffect("UI/button_common");

@@ -78,8 +78,8 @@ public class KitchenUIController : MonoBehaviour {
             UnlockManager.instance.SetMapLevel(2);
         }
         
-        var loadingPrefab = Instantiate(Resources.Load<Loading>("Loading"));
-        loadingPrefab.nextScene = "MapPage";
-        loadingPrefab.delay = 3;
+        var loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "MapPage";
+        loading.delay = 3;
     }
 }

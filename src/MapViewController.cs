@@ -142,14 +142,14 @@ public class MapViewController : MonoBehaviour {
     	
         // Every menu shrinks and moves to the container origin, and all colliders turn off so a
         // second tap can't start another load.
-        foreach (SpriteRenderer trans in m_meuns) {
-            Destroy(trans.GetComponent<DOTweenAnimation>());
-            Vector3 pos = trans.transform.localPosition;
+        foreach (SpriteRenderer menu in m_meuns) {
+            Destroy(menu.GetComponent<DOTweenAnimation>());
+            Vector3 pos = menu.transform.localPosition;
             pos.x = 0f;
             pos.y = 0f;
-            trans.transform.DOScale(0f, 1f).SetEase(Ease.InBack).SetDelay(0.4f);
-            trans.transform.DOLocalMove(pos, 1f).SetEase(Ease.InBack).SetDelay(0.4f);
-            trans.GetComponent<Collider2D>().enabled = false;
+            menu.transform.DOScale(0f, 1f).SetEase(Ease.InBack).SetDelay(0.4f);
+            menu.transform.DOLocalMove(pos, 1f).SetEase(Ease.InBack).SetDelay(0.4f);
+            menu.GetComponent<Collider2D>().enabled = false;
         }
 
 		// The tapped button shrinks in two 0.2 s steps, finishing at 0.75 scale.

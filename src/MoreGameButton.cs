@@ -230,8 +230,8 @@ public class MoreGameButton : MonoBehaviour, IMoreGameInterface {
             StartCoroutine (LoadTextureForSpriteRender (buttonImagePath, _spriteRenderer,()=>{
                 //加载完成后，重新设置大小
                 var rect = _spriteRenderer.sprite.textureRect;
-                // Scale is target size over texture size. For a 206x284 texture, 103/206 and
-                // 142/284 both give 0.5.
+                // Scale is target size over texture size. For a 180x192 texture, 90/180 and
+                // 96/192 both give 0.5.
                 transform.localScale = new Vector3 (buttonSizeNotInHome.x / rect.width, buttonSizeNotInHome.y / rect.height, 1.0f);
                 // The collider uses texture pixels at 100 per unit, so under the scale above it
                 // matches the target size.

@@ -28,7 +28,7 @@ public class PillowBattleManager : GamePageManager {
 	float m_totalTick;
 	float m_currentTick;
 
-	string FormatTime2 (float time) {  
+	string FormatTime (float time) {  
 		if (time <= 0) {
 			return "0";
 		}
@@ -54,7 +54,7 @@ public class PillowBattleManager : GamePageManager {
 		// tick, so time = 30 gives 1800 ticks, which is 30 seconds only at 60 frames per second.
 		m_totalTick = time * GlobalManager.FPS;
 
-		uiController.timeText.text = FormatTime2(time);
+		uiController.timeText.text = FormatTime(time);
 
 		if(!string.IsNullOrEmpty( nextScene)) {
 			switch(nextScene) {
@@ -205,7 +205,7 @@ public class PillowBattleManager : GamePageManager {
 			
 			uiController.Reset();
 			
-			uiController.timeText.text = FormatTime2(time);
+			uiController.timeText.text = FormatTime(time);
 			uiController.kylieText.text = "0";
 			uiController.alexText.text = "0";	
 			mask.DOFade(0,0.5f).OnComplete(()=>{
@@ -230,7 +230,7 @@ public class PillowBattleManager : GamePageManager {
 			}else {
 				// Ticks are turned back into seconds for display; 1800 ticks shows "30", 59 ticks
 				// shows "0".
-				uiController.timeText.text = FormatTime2(m_currentTick/GlobalManager.FPS);
+				uiController.timeText.text = FormatTime(m_currentTick/GlobalManager.FPS);
 				m_currentTick--;
 			}
 		}

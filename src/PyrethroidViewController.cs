@@ -40,7 +40,7 @@ public class PyrethroidViewController : MonoBehaviour {
 
 
 
-	private string FormatTime2(float time){
+	private string FormatTime(float time){
         if (time <= 0)
         {
             return "0";
@@ -71,7 +71,7 @@ public class PyrethroidViewController : MonoBehaviour {
 				}
 				print("时间到");
 			}else{
-				GardenManager.instance.uiController.timeText.text = FormatTime2(m_currentTick/GlobalManager.FPS);
+				GardenManager.instance.uiController.timeText.text = FormatTime(m_currentTick/GlobalManager.FPS);
 				// Counts one tick per frame, so real duration depends on frame rate.
 				m_currentTick--;
 			}

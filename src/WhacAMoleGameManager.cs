@@ -35,7 +35,7 @@ public class WhacAMoleGameManager : GamePageManager
     /// Shows only whole seconds; the minutes are dropped, so 75 seconds is
     /// displayed as "15".
     /// </summary>
-    private string FormatTime2(float time)
+    private string FormatTime(float time)
     {
         if (time <= 0)
         {
@@ -47,7 +47,7 @@ public class WhacAMoleGameManager : GamePageManager
     protected override void Init()
     {
         m_totalTick = time * GlobalManager.FPS;
-        uiController.timeText.text = FormatTime2(time);
+        uiController.timeText.text = FormatTime(time);
         uiController.alexText.text = "" + oppponentScore;
         // A result dialog exists only when nextScene names a known scene. Without one the game
         // still runs, but win and loss results show nothing.
@@ -209,7 +209,7 @@ public class WhacAMoleGameManager : GamePageManager
         mask.DOFade(1, 0.5f).OnComplete(()=>
         {
             uiController.Reset();
-            uiController.timeText.text = FormatTime2(time);
+            uiController.timeText.text = FormatTime(time);
             uiController.kylieText.text = "0";
             uiController.ResetLife();
             mask.DOFade(0, 0.5f).OnComplete(()=>
@@ -235,7 +235,7 @@ public class WhacAMoleGameManager : GamePageManager
             }
             else
             {
-                uiController.timeText.text = FormatTime2(m_currentTick / GlobalManager.FPS);
+                uiController.timeText.text = FormatTime(m_currentTick / GlobalManager.FPS);
                 m_currentTick--;
             }
         }
