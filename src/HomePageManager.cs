@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using PygmyMonkey.ColorPalette;
-using System;
 
 public class HomePageManager : GamePageManager
 {

@@ -35,7 +35,7 @@ public class AdsPlugin
         if (ready)
         {
             bool added = m_ready.Add(adType);
-            EngineHost.Report("ad: ready " + NameOf(adType));
+            EngineHost.Report("ad: ready " + adType.ToString());
             if (added)
             {
                 m_manager.AdsLoaded(adType);
@@ -72,7 +72,7 @@ public class AdsPlugin
 
     public void PreloadAd(AdType adType)
     {
-        Record("preload " + NameOf(adType));
+        Record("preload " + adType.ToString());
     }
 
     public void SetPosition(int x, int y)
@@ -86,7 +86,7 @@ public class AdsPlugin
     /// </summary>
     public void ShowAd(AdType adType)
     {
-        string name = NameOf(adType);
+        string name = adType.ToString();
         Record("show " + name);
 
         if (!IsReady(adType))
@@ -123,7 +123,7 @@ public class AdsPlugin
 
     public void SetHidden(AdType adType, bool hidden)
     {
-        Record((hidden ? "hide " : "unhide ") + NameOf(adType));
+        Record((hidden ? "hide " : "unhide ") + adType.ToString());
     }
 
     /// <summary>
@@ -140,23 +140,5 @@ public class AdsPlugin
     {
         calls.Add(call);
         EngineHost.Report("ad: " + call);
-    }
-
-    /// <summary>
-    /// One name per placement (the enum has two names for some).
-    /// </summary>
-    public static string NameOf(AdType adType)
-    {
-        switch ((int)adType)
-        {
-            case -1: return "Empty";
-            case 0: return "Banner";
-            case 1: return "Interstitial";
-            case 2: return "Video";
-            case 3: return "RewardVideo";
-            case 4: return "Dialog";
-            case 5: return "AdType_LevelComplete";
-            default: return ((int)adType).ToString();
-        }
     }
 }
